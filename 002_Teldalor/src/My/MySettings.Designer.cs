@@ -1,0 +1,9 @@
+using System.CodeDom.Compiler;
+using System.Runtime.CompilerServices;
+
+namespace Teldalor.My
+{
+    internal sealed class MySettings
+    {
+    }
+}
