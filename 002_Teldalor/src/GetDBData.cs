@@ -136,6 +136,19 @@ namespace Teldalor
             return conn;
         }
 
+        //資料庫檔是否已存在
+        internal bool DBExists()
+        {
+            return File.Exists(DB_Path);
+        }
+
+        //依程式附帶的腳本建立資料庫, 經同一個加密連線寫入
+        internal bool CreateDB(string script)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(DB_Path));
+            return Execute2DB(script);
+        }
+
         internal int getUserCount()
         {
             string sCMD = "Select Count(*) From UserProfile ";

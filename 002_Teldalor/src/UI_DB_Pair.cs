@@ -1,11 +1,3 @@
-using FENVELIA.Health.Care.Management.System;
-using FENVELIA.Health.Care.Management.System.Access;
-using FENVELIA.Health.Care.Management.System.Properties;
-using Teldalor.MemberManage.CardReader;
-using Teldalor.MemberManage.CardReader.CareCard;
-using Teldalor.MemberManage.CardReader.CareShip;
-using Teldalor.MemberManage.CareCard;
-using Teldalor.MemberManage.CareShip;
 
 namespace Teldalor {
     /// <summary>

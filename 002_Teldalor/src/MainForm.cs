@@ -1,0 +1,182 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Globalization;
+using System.Resources;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Teldalor
+{
+    /// <summary>
+    /// The main window: the user selector, the menu and the content panel that OpenPanel fills.
+    /// </summary>
+    public partial class MainForm : Form
+    {
+        private static MainForm defaultInstance;
+
+        public static MainForm Default
+        {
+            get
+            {
+                if (defaultInstance == null || defaultInstance.IsDisposed)
+                {
+                    defaultInstance = new MainForm();
+                }
+                return defaultInstance;
+            }
+        }
+
+        public static string APP_Title = "Teldalor";
+        public static string sDateFormat = "yyyy/MM/dd";
+        public static string sTimeFormat = "HH:mm";
+        public static string APPLang = string.Empty;
+
+        public ResourceManager rm = new ResourceManager("Teldalor.Strings", typeof(MainForm).Assembly);
+        public int P_Panel;
+
+        private Label lb_User;
+        private ComboBox cb_User;
+        private Panel P_Menu;
+        private Panel P_Content;
+        //選單項目與其標題的資源名稱
+        private MenuItem[] menuItems;
+        private static readonly MenuItem.MenuItemType[] MenuTypes =
+        {
+            MenuItem.MenuItemType.DownLoadData, MenuItem.MenuItemType.BGReport, MenuItem.MenuItemType.BPChar,
+            MenuItem.MenuItemType.BPReport, MenuItem.MenuItemType.ThermoReport, MenuItem.MenuItemType.SetMeter,
+            MenuItem.MenuItemType.SetSoftware
+        };
+        private static readonly string[] MenuKeys =
+        {
+            "Download", "Menu_BGReport", "Menu_BPChart", "Menu_BPReport", "Menu_ThermoReport", "Menu_SetMeter", "Menu_SetSoftware"
+        };
+
+        public MainForm()
+        {
+            InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            lb_User = new Label();
+            cb_User = new ComboBox();
+            P_Menu = new Panel();
+            P_Content = new Panel();
+            SuspendLayout();
+            lb_User.Location = new Point(12, 16);
+            lb_User.Size = new Size(150, 20);
+            lb_User.TextAlign = ContentAlignment.MiddleRight;
+            cb_User.DropDownStyle = ComboBoxStyle.DropDownList;
+            cb_User.Location = new Point(170, 14);
+            cb_User.Size = new Size(240, 24);
+            cb_User.SelectionChangeCommitted += cb_User_SelectionChangeCommitted;
+            P_Menu.Location = new Point(8, 52);
+            P_Menu.Size = new Size(154, 584);
+            menuItems = new MenuItem[MenuTypes.Length];
+            for (int i = 0; i < MenuTypes.Length; i++)
+            {
+                menuItems[i] = new MenuItem();
+                menuItems[i].MenuItem_Renamed = MenuTypes[i];
+                menuItems[i].Location = new Point(2, 4 + i * 44);
+                P_Menu.Controls.Add(menuItems[i]);
+            }
+            P_Content.Location = new Point(170, 52);
+            P_Content.Size = new Size(718, 584);
+            ClientSize = new Size(896, 644);
+            Controls.Add(lb_User);
+            Controls.Add(cb_User);
+            Controls.Add(P_Menu);
+            Controls.Add(P_Content);
+            FormBorderStyle = FormBorderStyle.FixedSingle;
+            MaximizeBox = false;
+            StartPosition = FormStartPosition.CenterScreen;
+            Text = APP_Title;
+            ResumeLayout(false);
+            setCaptions();
+        }
+
+        private void setCaptions()
+        {
+            lb_User.Text = rm.GetString("UserName");
+            for (int i = 0; i < menuItems.Length; i++)
+            {
+                menuItems[i].LabelStr = rm.GetString(MenuKeys[i]);
+                menuItems[i].ClearImage();
+            }
+        }
+
+        //換成 LanguageName.AutoNo 的語系, 重新載入視窗文字與日期格式
+        public void setLocalResource(string langNo)
+        {
+            string resName = PublicFunction.DB.getLangResName(langNo);
+            if (resName != string.Empty)
+            {
+                APPLang = resName;
+                CultureInfo culture = new CultureInfo(resName);
+                Thread.CurrentThread.CurrentUICulture = culture;
+                CultureInfo.DefaultThreadCurrentUICulture = culture;
+            }
+            foreach (DataRow dr in PublicFunction.DB.getSoftwareSupportUnit(GetDBData.MeasureType.Date_Format).Rows)
+            {
+                if (dr["Value"].ToString() == global::My.Settings.Default.DateFormat.ToString())
+                {
+                    sDateFormat = dr["Display"].ToString();
+                }
+            }
+            setCaptions();
+        }
+
+        public void OpenPanel(int n)
+        {
+            Control panel;
+            switch (n)
+            {
+                default:
+                    return;
+            }
+            foreach (Control old in P_Content.Controls)
+            {
+                old.Dispose();
+            }
+            P_Content.Controls.Clear();
+            P_Content.Controls.Add(panel);
+            P_Panel = n;
+        }
+
+        //重新載入使用者清單, 保留目前使用者(已刪除時改選第一位)
+        public void REflashCombo()
+        {
+            string now = PublicFunction.dr_Now_UserProfile == null ? "" : PublicFunction.dr_Now_UserProfile["UserNo"].ToString();
+            PublicFunction.dt_ALL_UserProfile = PublicFunction.DB.getUserProfileALL();
+            cb_User.DataSource = PublicFunction.dt_ALL_UserProfile;
+            cb_User.DisplayMember = "UserName";
+            cb_User.ValueMember = "UserNo";
+            PublicFunction.dr_Now_UserProfile = null;
+            foreach (DataRow dr in PublicFunction.dt_ALL_UserProfile.Rows)
+            {
+                if (PublicFunction.dr_Now_UserProfile == null || dr["UserNo"].ToString() == now)
+                {
+                    PublicFunction.dr_Now_UserProfile = dr;
+                }
+            }
+            if (PublicFunction.dr_Now_UserProfile != null)
+            {
+                cb_User.SelectedValue = PublicFunction.dr_Now_UserProfile["UserNo"];
+            }
+            if (P_Panel != 0)
+            {
+                OpenPanel(P_Panel);
+            }
+        }
+
+        private void cb_User_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+            PublicFunction.dr_Now_UserProfile = ((DataRowView)cb_User.SelectedItem).Row;
+            if (P_Panel != 0)
+            {
+                OpenPanel(P_Panel);
+            }
+        }
+    }
+}
