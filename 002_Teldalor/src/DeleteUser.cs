@@ -80,6 +80,8 @@ namespace Teldalor
                 tmpdataTable.Rows.Add(new string[] { nRow["UserID"].ToString(), nRow["UserName"].ToString(), nRow["UserNO"].ToString() });
             }
 
+            // Each bind generates the data columns again; the Choose column is kept.
+            gvUserID.AutoGenerateColumns = true;
             gvUserID.DataSource = tmpdataTable;
             gvUserID.AutoGenerateColumns = false;
             if (FirstTime)

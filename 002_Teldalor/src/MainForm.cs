@@ -37,6 +37,8 @@ namespace Teldalor
 
         private Label lb_User;
         private ComboBox cb_User;
+        private Button btn_AddUser;
+        private Button btn_DeleteUser;
         private Panel P_Menu;
         private Panel P_Content;
         //選單項目與其標題的資源名稱
@@ -61,6 +63,8 @@ namespace Teldalor
         {
             lb_User = new Label();
             cb_User = new ComboBox();
+            btn_AddUser = new Button();
+            btn_DeleteUser = new Button();
             P_Menu = new Panel();
             P_Content = new Panel();
             SuspendLayout();
@@ -71,6 +75,12 @@ namespace Teldalor
             cb_User.Location = new Point(170, 14);
             cb_User.Size = new Size(240, 24);
             cb_User.SelectionChangeCommitted += cb_User_SelectionChangeCommitted;
+            btn_AddUser.Location = new Point(420, 12);
+            btn_AddUser.Size = new Size(130, 28);
+            btn_AddUser.Click += (s, e) => new AddNewUser(AddNewUser.FType.AddUser).ShowDialog();
+            btn_DeleteUser.Location = new Point(556, 12);
+            btn_DeleteUser.Size = new Size(130, 28);
+            btn_DeleteUser.Click += (s, e) => new DeleteUser().ShowDialog();
             P_Menu.Location = new Point(8, 52);
             P_Menu.Size = new Size(154, 584);
             menuItems = new MenuItem[MenuTypes.Length];
@@ -86,6 +96,8 @@ namespace Teldalor
             ClientSize = new Size(896, 644);
             Controls.Add(lb_User);
             Controls.Add(cb_User);
+            Controls.Add(btn_AddUser);
+            Controls.Add(btn_DeleteUser);
             Controls.Add(P_Menu);
             Controls.Add(P_Content);
             FormBorderStyle = FormBorderStyle.FixedSingle;
@@ -99,6 +111,8 @@ namespace Teldalor
         private void setCaptions()
         {
             lb_User.Text = rm.GetString("UserName");
+            btn_AddUser.Text = rm.GetString("Button_AddUser");
+            btn_DeleteUser.Text = rm.GetString("Delete_MSG");
             for (int i = 0; i < menuItems.Length; i++)
             {
                 menuItems[i].LabelStr = rm.GetString(MenuKeys[i]);
@@ -148,7 +162,7 @@ namespace Teldalor
         public void REflashCombo()
         {
             string now = PublicFunction.dr_Now_UserProfile == null ? "" : PublicFunction.dr_Now_UserProfile["UserNo"].ToString();
-            PublicFunction.dt_ALL_UserProfile = PublicFunction.DB.getUserProfileALL();
+            PublicFunction.dt_ALL_UserProfile = PublicFunction.getUserProfile_ALL();
             cb_User.DataSource = PublicFunction.dt_ALL_UserProfile;
             cb_User.DisplayMember = "UserName";
             cb_User.ValueMember = "UserNo";

@@ -30,7 +30,11 @@ namespace Teldalor
             PublicFunction.dt_AllMeter = PublicFunction.DB.getMeterInfo();
             MainForm.Default.setLocalResource(global::My.Settings.Default.SLang.ToString());
             MainForm.Default.REflashCombo();
-            return true;
+            if (PublicFunction.getUserCount() <= 0)
+            {
+                new AddNewUser(AddNewUser.FType.InitialApp).ShowDialog();
+            }
+            return PublicFunction.getUserCount() > 0;
         }
     }
 }

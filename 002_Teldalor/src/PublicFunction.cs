@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 
 namespace Teldalor
 {
@@ -19,6 +20,32 @@ namespace Teldalor
         //目標範圍欄位名稱的字首, 依 MeasureType 0..6
         static readonly string[] TargetPrefix = { "TargetBG", "TargetKetone", "TargetCHOL", "TargetUA", "TargetLAC", "TargetHb", "TargetHCT" };
         static readonly string[] MPShowKey = { "MPShow_Glucose", "MPShow_Ketone", "MPShow_CHOL", "MPShow_UA", "MPShow_Lactate", "MPShow_Hb", "MPShow_HCT", "MPShow_HCT" };
+
+        public static DataTable getUserProfile_ALL()
+        {
+            return DB.getUserProfileALL();
+        }
+
+        public static int getUserCount()
+        {
+            return DB.getUserCount();
+        }
+
+        public static bool delMResultbyUserNo(string userNo)
+        {
+            return DB.delMResultbyUserNo(userNo);
+        }
+
+        public static bool delUserProfile(string userNo)
+        {
+            return DB.delUserProfile(userNo);
+        }
+
+        //資料庫儲存的日期格式 yyyy/MM/dd
+        public static string DateTime2String_Date(DateTime d)
+        {
+            return d.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
+        }
 
         //單位代碼(一個位元)轉顯示文字, 不是單位時回傳空字串
         public static string getUnitString(int unitCode)
