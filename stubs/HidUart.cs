@@ -84,16 +84,9 @@ namespace SLAB_HID_TO_UART
             if (d == null) return HID_UART_INVALID_HANDLE;
             for (int i = 0; i < numBytesToWrite; i++) d.ToMeter.Add(buffer[i]);
             numBytesWritten = numBytesToWrite;
-            while (d.ToMeter.Count > 0 && (d.ToMeter[0] != 0x51 || d.ToMeter.Count >= 8))
+            foreach (byte[] reply in d.Meter.AnswerAll(d.ToMeter))
             {
-                if (d.ToMeter[0] != 0x51)
-                {
-                    d.ToMeter.RemoveAt(0);
-                    continue;
-                }
-                byte[] reply = d.Meter.Answer(d.ToMeter.GetRange(0, 8).ToArray());
-                d.ToMeter.RemoveRange(0, 8);
-                if (reply != null) foreach (byte b in reply) d.FromMeter.Enqueue(b);
+                foreach (byte b in reply) d.FromMeter.Enqueue(b);
             }
             return HID_UART_SUCCESS;
         }

@@ -172,6 +172,24 @@ namespace SimulatedDevice
             return MeterCommand.Frame(frame[1], MeterCommand.ToPC, reply);
         }
 
+        /// <summary>Takes the whole frames from the bytes sent so far and returns the replies.</summary>
+        public List<byte[]> AnswerAll(List<byte> pending)
+        {
+            List<byte[]> replies = new List<byte[]>();
+            while (pending.Count > 0 && (pending[0] != MeterCommand.Head || pending.Count >= 8))
+            {
+                if (pending[0] != MeterCommand.Head)
+                {
+                    pending.RemoveAt(0);
+                    continue;
+                }
+                byte[] reply = Answer(pending.GetRange(0, 8).ToArray());
+                pending.RemoveRange(0, 8);
+                if (reply != null) replies.Add(reply);
+            }
+            return replies;
+        }
+
         private static byte[] NotSupported()
         {
             return MeterCommand.Frame(MeterCommand.NotSupported, MeterCommand.ToPC, 0);

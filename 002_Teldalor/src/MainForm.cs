@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using TeldaLor.BLE_PcLink.Connection;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
@@ -31,6 +34,15 @@ namespace Teldalor
         public static string sDateFormat = "yyyy/MM/dd";
         public static string sTimeFormat = "HH:mm";
         public static string APPLang = string.Empty;
+
+        public static PCLinkLib_Connect PCL_Connect = new PCLinkLib_Connect();
+        public static BLEConnection BLE_win = new BLEConnection();
+
+        //列出已配對、提供量測儀服務的 BLE 裝置, 不佔用 UI 執行緒
+        public static async Task<List<BLEDeviceWatcher.TeldalorDevice>> getBLE_Device()
+        {
+            return await new BLEDeviceWatcher(BLE_win).FindDevicesAsync();
+        }
 
         public ResourceManager rm = new ResourceManager("Teldalor.Strings", typeof(MainForm).Assembly);
         public int P_Panel;

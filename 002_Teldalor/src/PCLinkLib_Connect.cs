@@ -82,10 +82,10 @@ namespace Teldalor
                 case PublicFunction.DB_ConWayShow.Cable:
                     this.bIsCable = Connectby.cable;
                     break;
-                case PublicFunction.DB_ConWayShow.V2_3:
+                case PublicFunction.DB_ConWayShow.V3:
                     this.bIsCable = Connectby.V2_3;
                     break;
-                case PublicFunction.DB_ConWayShow.BT:
+                case PublicFunction.DB_ConWayShow.BLE:
                     this.bIsCable = Connectby.BLE;
                     break;
                 default:
@@ -174,6 +174,28 @@ namespace Teldalor
                 
             }
             return bConnect;
+        }
+
+        //以 BLE 連上該 MAC 的量測儀, 並依機種建立 myMeter_BLE
+        private bool ConnectByBLE(BLE_PcLink.Meter.MeterType meterType, string sMAC)
+        {
+            if (!connectBLE(sMAC)) return false;
+            switch (meterType)
+            {
+                case BLE_PcLink.Meter.MeterType.GenBgm:
+                    myMeter_BLE = new BLE_PcLink.Meter.GenBgmMeter(myConn_BLE);
+                    break;
+                case BLE_PcLink.Meter.MeterType.Td4223:
+                    myMeter_BLE = new BLE_PcLink.Meter.Td4223(myConn_BLE);
+                    break;
+                case BLE_PcLink.Meter.MeterType.Unless:
+                    myMeter_BLE = new BLE_PcLink.Meter.GenericMeter(myConn_BLE);
+                    break;
+                default:
+                    myMeter_BLE = new BLE_PcLink.Meter.GenBpmMeter(myConn_BLE);
+                    break;
+            }
+            return true;
         }
 
         private bool ConnectByHID()
@@ -2378,11 +2400,11 @@ namespace Teldalor
                     dt.Rows.Add("TargetBG_L", lowRang.ToString());
                     dt.Rows.Add("TargetBG_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.AC_Glucose:
+                case GetDBData.MeasureType.Glucose_AC:
                     dt.Rows.Add("TargetBG_AC_L", lowRang.ToString());
                     dt.Rows.Add("TargetBG_AC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.PC_Glucose:
+                case GetDBData.MeasureType.Glucose_PC:
                     dt.Rows.Add("TargetBG_PC_L", lowRang.ToString());
                     dt.Rows.Add("TargetBG_PC_U", highRange.ToString());
                     break;
@@ -2391,11 +2413,11 @@ namespace Teldalor
                     dt.Rows.Add("TargetKetone_L", lowRang.ToString());
                     dt.Rows.Add("TargetKetone_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.AC_Ketone:
+                case GetDBData.MeasureType.Ketone_AC:
                     dt.Rows.Add("TargetKetone_AC_L", lowRang.ToString());
                     dt.Rows.Add("TargetKetone_AC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.PC_Ketone:
+                case GetDBData.MeasureType.Ketone_PC:
                     dt.Rows.Add("TargetKetone_PC_L", lowRang.ToString());
                     dt.Rows.Add("TargetKetone_PC_U", highRange.ToString());
                     break;
@@ -2404,11 +2426,11 @@ namespace Teldalor
                     dt.Rows.Add("TargetCHOL_L", lowRang.ToString());
                     dt.Rows.Add("TargetCHOL_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.AC_CHOL:
+                case GetDBData.MeasureType.CHOL_AC:
                     dt.Rows.Add("TargetCHOL_AC_L", lowRang.ToString());
                     dt.Rows.Add("TargetCHOL_AC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.PC_CHOL:
+                case GetDBData.MeasureType.CHOL_PC:
                     dt.Rows.Add("TargetCHOL_PC_L", lowRang.ToString());
                     dt.Rows.Add("TargetCHOL_PC_U", highRange.ToString());
                     break;
@@ -2417,11 +2439,11 @@ namespace Teldalor
                     dt.Rows.Add("TargetUA_L", lowRang.ToString());
                     dt.Rows.Add("TargetUA_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.AC_UA:
+                case GetDBData.MeasureType.UA_AC:
                     dt.Rows.Add("TargetUA_AC_L", lowRang.ToString());
                     dt.Rows.Add("TargetUA_AC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.PC_UA:
+                case GetDBData.MeasureType.UA_PC:
                     dt.Rows.Add("TargetUA_PC_L", lowRang.ToString());
                     dt.Rows.Add("TargetUA_PC_U", highRange.ToString());
                     break;
@@ -2430,11 +2452,11 @@ namespace Teldalor
                     dt.Rows.Add("TargetLAC_L", lowRang.ToString());
                     dt.Rows.Add("TargetLAC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.AC_Lactate:
+                case GetDBData.MeasureType.Lactate_AC:
                     dt.Rows.Add("TargetLAC_AC_L", lowRang.ToString());
                     dt.Rows.Add("TargetLAC_AC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.PC_Lactate:
+                case GetDBData.MeasureType.Lactate_PC:
                     dt.Rows.Add("TargetLAC_PC_L", lowRang.ToString());
                     dt.Rows.Add("TargetLAC_PC_U", highRange.ToString());
                     break;
@@ -2443,11 +2465,11 @@ namespace Teldalor
                     dt.Rows.Add("TargetHb_L", lowRang.ToString());
                     dt.Rows.Add("TargetHb_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.AC_Hb:
+                case GetDBData.MeasureType.Hb_AC:
                     dt.Rows.Add("TargetHb_AC_L", lowRang.ToString());
                     dt.Rows.Add("TargetHb_AC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.PC_Hb:
+                case GetDBData.MeasureType.Hb_PC:
                     dt.Rows.Add("TargetHb_PC_L", lowRang.ToString());
                     dt.Rows.Add("TargetHb_PC_U", highRange.ToString());
                     break;
@@ -2456,11 +2478,11 @@ namespace Teldalor
                     dt.Rows.Add("TargetHCT_L", lowRang.ToString());
                     dt.Rows.Add("TargetHCT_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.AC_HCT:
+                case GetDBData.MeasureType.HCT_AC:
                     dt.Rows.Add("TargetHCT_AC_L", lowRang.ToString());
                     dt.Rows.Add("TargetHCT_AC_U", highRange.ToString());
                     break;
-                case GetDBData.MeasureType.PC_HCT:
+                case GetDBData.MeasureType.HCT_PC:
                     dt.Rows.Add("TargetHCT_PC_L", lowRang.ToString());
                     dt.Rows.Add("TargetHCT_PC_U", highRange.ToString());
                     break;
@@ -2507,23 +2529,23 @@ namespace Teldalor
                         Meal = PcLink.Meter.Record.BloodParameter1.NON;
                         Meal_BLE = BLE_PcLink.Meter.Record.BloodParameter1.NON;
                         break;
-                    case GetDBData.MeasureType.AC_Glucose:
-                    case GetDBData.MeasureType.AC_Ketone:
-                    case GetDBData.MeasureType.AC_CHOL:
-                    case GetDBData.MeasureType.AC_UA:
-                    case GetDBData.MeasureType.AC_Lactate:
-                    case GetDBData.MeasureType.AC_Hb:
-                    case GetDBData.MeasureType.AC_HCT:
+                    case GetDBData.MeasureType.Glucose_AC:
+                    case GetDBData.MeasureType.Ketone_AC:
+                    case GetDBData.MeasureType.CHOL_AC:
+                    case GetDBData.MeasureType.UA_AC:
+                    case GetDBData.MeasureType.Lactate_AC:
+                    case GetDBData.MeasureType.Hb_AC:
+                    case GetDBData.MeasureType.HCT_AC:
                         Meal = PcLink.Meter.Record.BloodParameter1.Pre_Meal;
                         Meal_BLE = BLE_PcLink.Meter.Record.BloodParameter1.Pre_Meal;
                         break;
-                    case GetDBData.MeasureType.PC_Glucose:
-                    case GetDBData.MeasureType.PC_Ketone:
-                    case GetDBData.MeasureType.PC_CHOL:
-                    case GetDBData.MeasureType.PC_UA:
-                    case GetDBData.MeasureType.PC_Lactate:
-                    case GetDBData.MeasureType.PC_Hb:
-                    case GetDBData.MeasureType.PC_HCT:
+                    case GetDBData.MeasureType.Glucose_PC:
+                    case GetDBData.MeasureType.Ketone_PC:
+                    case GetDBData.MeasureType.CHOL_PC:
+                    case GetDBData.MeasureType.UA_PC:
+                    case GetDBData.MeasureType.Lactate_PC:
+                    case GetDBData.MeasureType.Hb_PC:
+                    case GetDBData.MeasureType.HCT_PC:
                         Meal = PcLink.Meter.Record.BloodParameter1.Post_Meal;
                         Meal_BLE = BLE_PcLink.Meter.Record.BloodParameter1.Post_Meal;
                         break;
@@ -2627,23 +2649,23 @@ namespace Teldalor
                                 MealType_Cable = PcLink.Meter.Record.BloodParameter1.NON;
                                 MealType_BLE = BLE_PcLink.Meter.Record.BloodParameter1.NON;
                                 break;
-                            case GetDBData.MeasureType.AC_Glucose:
-                            case GetDBData.MeasureType.AC_Ketone:
-                            case GetDBData.MeasureType.AC_CHOL:
-                            case GetDBData.MeasureType.AC_UA:
-                            case GetDBData.MeasureType.AC_Lactate:
-                            case GetDBData.MeasureType.AC_Hb:
-                            case GetDBData.MeasureType.AC_HCT:
+                            case GetDBData.MeasureType.Glucose_AC:
+                            case GetDBData.MeasureType.Ketone_AC:
+                            case GetDBData.MeasureType.CHOL_AC:
+                            case GetDBData.MeasureType.UA_AC:
+                            case GetDBData.MeasureType.Lactate_AC:
+                            case GetDBData.MeasureType.Hb_AC:
+                            case GetDBData.MeasureType.HCT_AC:
                                 MealType_Cable = PcLink.Meter.Record.BloodParameter1.Pre_Meal;
                                 MealType_BLE = BLE_PcLink.Meter.Record.BloodParameter1.Pre_Meal;
                                 break;
-                            case GetDBData.MeasureType.PC_Glucose:
-                            case GetDBData.MeasureType.PC_Ketone:
-                            case GetDBData.MeasureType.PC_CHOL:
-                            case GetDBData.MeasureType.PC_UA:
-                            case GetDBData.MeasureType.PC_Lactate:
-                            case GetDBData.MeasureType.PC_Hb:
-                            case GetDBData.MeasureType.PC_HCT:
+                            case GetDBData.MeasureType.Glucose_PC:
+                            case GetDBData.MeasureType.Ketone_PC:
+                            case GetDBData.MeasureType.CHOL_PC:
+                            case GetDBData.MeasureType.UA_PC:
+                            case GetDBData.MeasureType.Lactate_PC:
+                            case GetDBData.MeasureType.Hb_PC:
+                            case GetDBData.MeasureType.HCT_PC:
                                 MealType_Cable = PcLink.Meter.Record.BloodParameter1.Post_Meal;
                                 MealType_BLE = BLE_PcLink.Meter.Record.BloodParameter1.Post_Meal;
                                 break;

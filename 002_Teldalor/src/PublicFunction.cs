@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO.Ports;
+using System.Linq;
 using System.Globalization;
 
 namespace Teldalor
@@ -39,6 +42,63 @@ namespace Teldalor
         public static bool delUserProfile(string userNo)
         {
             return DB.delUserProfile(userNo);
+        }
+
+        //更新目前使用者的設定 (Name/Value 為欄位與 SQL 常值), 並重新讀取 dr_Now_UserProfile
+        public static bool SaveUserProfile(DataTable nameValue)
+        {
+            if (nameValue == null || !DB.EditUserProfile(nameValue))
+            {
+                return false;
+            }
+            if (dr_Now_UserProfile != null)
+            {
+                dr_Now_UserProfile = DB.getUserProfile(dr_Now_UserProfile["UserNo"].ToString());
+            }
+            return true;
+        }
+
+        //重新讀取 SoftwareSetting, 回傳該遮罩欄位各位元的項目 (Display/Value)
+        public static DataTable getSoftwareSetting(string column, bool flag = true)
+        {
+            dt_SoftSetting = DB.getSoftwareSettingALL();
+            DataTable dt = new DataTable();
+            dt.Columns.Add("Display", typeof(string));
+            dt.Columns.Add("Value", typeof(string));
+            int mask = Convert.ToInt32(dt_SoftSetting.Rows[0][column]);
+            for (int bit = 0; mask >> bit > 0; bit++)
+            {
+                GetDBData.Meter_Measure mm = DB2LocalResource(column, bit);
+                if ((mask >> bit & 1) == 1 && !string.IsNullOrEmpty(mm.Name) && dt.Select("Value = '" + (int)mm.measureType + "'").Length == 0)
+                {
+                    dt.Rows.Add(mm.Name, ((int)mm.measureType).ToString());
+                }
+            }
+            return dt;
+        }
+
+        //量測項目依餐別 (0 一般, 1 餐前, 2 餐後) 轉成目標範圍的項目; 餐前、餐後未開放時 Name 為空
+        internal static GetDBData.Meter_Measure DB2LocalResource_2(GetDBData.MeasureType baseType, int meal, bool flag)
+        {
+            GetDBData.Meter_Measure mm = new GetDBData.Meter_Measure();
+            int slots = Convert.ToInt32(dt_SoftSetting.Rows[0]["SlotTypeShow"]);
+            if ((int)baseType <= (int)GetDBData.MeasureType.HCT && meal >= 0 && meal <= 2 && (meal == 0 || (slots >> meal & 1) == 1))
+            {
+                mm.measureType = meal == 0 ? baseType : (GetDBData.MeasureType)((int)GetDBData.MeasureType.Glucose_Gen + (int)baseType * 3 + meal);
+                mm.Name = DB2LocalResource("MPShow", (int)baseType).Name;
+            }
+            return mm;
+        }
+
+        //序列埠名稱 (COMn); 量測儀的 USB 線與藍牙序列埠皆列在其中
+        public static List<string> getTeldalor_COM_Port_List()
+        {
+            return SerialPort.GetPortNames().Where(p => p.StartsWith("COM")).ToList();
+        }
+
+        public static List<string> getBluetooth_COM_Port_List()
+        {
+            return getTeldalor_COM_Port_List();
         }
 
         //資料庫儲存的日期格式 yyyy/MM/dd
@@ -125,6 +185,20 @@ namespace Teldalor
                     break;
             }
             return mm;
+        }
+
+        public enum DB_ConWayShow
+        {
+            Cable = 1,
+            V3 = 2,
+            BLE = 3
+        }
+
+        public enum ReadWriteTargetRange
+        {
+            pass,
+            fail,
+            NoSupport
         }
 
         public enum UserProfile

@@ -60,6 +60,11 @@ namespace TeldaLor.BLE_PcLink.Connection
             Stop();
         }
 
+        public void Stop()
+        {
+            onlineDevice.Stop();
+        }
+
         public bool Check_BLE_Device_is_Open(string MAC)
         {
             lonLine.Clear();

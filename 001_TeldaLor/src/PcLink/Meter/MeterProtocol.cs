@@ -40,7 +40,7 @@ namespace TeldaLor.PcLink.Meter
                     }
                     return MeterCommand.Data(reply);
                 }
-                catch (TimeoutException)
+                catch (Exception e) when (e is TimeoutException || e is InvalidDataException)
                 {
                     if (attempt >= retry) throw;
                     Thread.Sleep(queryInterval);

@@ -56,7 +56,13 @@ namespace TeldaLor.PcLink.Meter
             DateTime time;
             int kind;
             uint data = protocol.ReadRecord(index, (int)user, out time, out kind);
-            return AbstractRecord.From(time, kind, data);
+            AbstractRecord record = AbstractRecord.New(kind);
+            if (record != null)
+            {
+                record.MeasureDateTime = time;
+                record.Fill(data);
+            }
+            return record;
         }
 
         public void ClearAllRecords(MeterUserNo user)

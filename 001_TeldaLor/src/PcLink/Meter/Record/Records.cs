@@ -60,20 +60,18 @@ namespace TeldaLor.PcLink.Meter.Record
     {
         public DateTime MeasureDateTime;
 
-        internal static AbstractRecord From(DateTime time, int kind, uint data)
+        /// <summary>Sets the values from the meter's record data (MeterCommand layouts).</summary>
+        internal abstract void Fill(uint data);
+
+        internal static AbstractRecord New(int kind)
         {
             switch (kind)
             {
-                case MeterCommand.KindGlucose2in1:
-                    return new BloodGlucose2in1 { MeasureDateTime = time, Glucose = MeterCommand.Bits(data, 0, 16), BloodPara1 = (BloodParameter1)MeterCommand.Bits(data, 16, 4), BloodPara2 = (BloodParameter2)MeterCommand.Bits(data, 20, 4), MeasuredStatus = (MeasuredStatus)MeterCommand.Bits(data, 24, 8) };
-                case MeterCommand.KindGlucose:
-                    return new BloodGlucose { MeasureDateTime = time, Value = MeterCommand.Bits(data, 0, 16), BloodPara1 = (BloodParameter1)MeterCommand.Bits(data, 16, 4), BloodPara2 = (BloodParameter2)MeterCommand.Bits(data, 20, 4), MeasuredStatus = (MeasuredStatus)MeterCommand.Bits(data, 24, 8) };
-                case MeterCommand.KindPressure:
-                    return new BloodPressure { MeasureDateTime = time, Systolic = MeterCommand.Bits(data, 0, 9), Diastolic = MeterCommand.Bits(data, 9, 9), Pulse = MeterCommand.Bits(data, 18, 9) };
-                case MeterCommand.KindTemperature:
-                    return new Temperature { MeasureDateTime = time, ObjectTemperature = MeterCommand.Bits(data, 0, 11) / 10.0, AmbientTemperature = MeterCommand.Bits(data, 11, 11) / 10.0, ObjectType = (ObjectTypes)MeterCommand.Bits(data, 22, 4) };
-                default:
-                    return null;
+                case MeterCommand.KindGlucose: return new BloodGlucose();
+                case MeterCommand.KindGlucose2in1: return new BloodGlucose2in1();
+                case MeterCommand.KindPressure: return new BloodPressure();
+                case MeterCommand.KindTemperature: return new Temperature();
+                default: return null;
             }
         }
     }
@@ -84,6 +82,14 @@ namespace TeldaLor.PcLink.Meter.Record
         public BloodParameter1 BloodPara1;
         public BloodParameter2 BloodPara2;
         public MeasuredStatus MeasuredStatus;
+
+        internal override void Fill(uint data)
+        {
+            Value = MeterCommand.Bits(data, 0, 16);
+            BloodPara1 = (BloodParameter1)MeterCommand.Bits(data, 16, 4);
+            BloodPara2 = (BloodParameter2)MeterCommand.Bits(data, 20, 4);
+            MeasuredStatus = (MeasuredStatus)MeterCommand.Bits(data, 24, 8);
+        }
     }
 
     /// <summary>A reading of a meter that measures two analytes from one strip.</summary>
@@ -93,6 +99,14 @@ namespace TeldaLor.PcLink.Meter.Record
         public BloodParameter1 BloodPara1;
         public BloodParameter2 BloodPara2;
         public MeasuredStatus MeasuredStatus;
+
+        internal override void Fill(uint data)
+        {
+            Glucose = MeterCommand.Bits(data, 0, 16);
+            BloodPara1 = (BloodParameter1)MeterCommand.Bits(data, 16, 4);
+            BloodPara2 = (BloodParameter2)MeterCommand.Bits(data, 20, 4);
+            MeasuredStatus = (MeasuredStatus)MeterCommand.Bits(data, 24, 8);
+        }
     }
 
     public class BloodPressure : AbstractRecord
@@ -100,6 +114,13 @@ namespace TeldaLor.PcLink.Meter.Record
         public int Systolic;
         public int Diastolic;
         public int Pulse;
+
+        internal override void Fill(uint data)
+        {
+            Systolic = MeterCommand.Bits(data, 0, 9);
+            Diastolic = MeterCommand.Bits(data, 9, 9);
+            Pulse = MeterCommand.Bits(data, 18, 9);
+        }
     }
 
     public class Temperature : AbstractRecord
@@ -107,5 +128,12 @@ namespace TeldaLor.PcLink.Meter.Record
         public ObjectTypes ObjectType;
         public double ObjectTemperature;
         public double AmbientTemperature;
+
+        internal override void Fill(uint data)
+        {
+            ObjectTemperature = MeterCommand.Bits(data, 0, 11) / 10.0;
+            AmbientTemperature = MeterCommand.Bits(data, 11, 11) / 10.0;
+            ObjectType = (ObjectTypes)MeterCommand.Bits(data, 22, 4);
+        }
     }
 }

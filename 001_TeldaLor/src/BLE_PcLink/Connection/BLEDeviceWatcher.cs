@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace TeldaLor.BLE_PcLink.Connection
+{
+    /// <summary>Lists the paired meters that offer the meter service, off the calling thread.</summary>
+    public class BLEDeviceWatcher
+    {
+        public struct TeldalorDevice
+        {
+            public string Devicename;
+            public string MAC;
+        }
+
+        private readonly BLEConnection connection;
+
+        public BLEDeviceWatcher(BLEConnection connection)
+        {
+            this.connection = connection;
+        }
+
+        public Task<List<TeldalorDevice>> FindDevicesAsync()
+        {
+            return Task.Run(() => connection.Find_BLE_Devices()
+                .Select(d => new TeldalorDevice { Devicename = d.deviceName, MAC = d.MAC }).ToList());
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TeldaLor.BLE_PcLink.Exceptions
+{
+    /// <summary>A BLE reply longer than the caller asked for.</summary>
+    public class ReceiveDataLengthException : Exception
+    {
+    }
+}
