@@ -1,4 +1,8 @@
+using System;
+using System.Data;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace Teldalor.Tests
@@ -20,8 +24,70 @@ namespace Teldalor.Tests
 
         public static void Ensure()
         {
+            // As under Application.Run, awaits in the screens continue on this thread.
+            if (!(SynchronizationContext.Current is WindowsFormsSynchronizationContext))
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             if (PublicFunction.dt_SoftSetting == null || !File.Exists(DbFile)) StartEmpty();
         }
+
+        /// <summary>Pumps the message loop until the condition holds (at most 10 s).</summary>
+        public static void Until(Func<bool> condition, int ms = 10000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>Opens panel n from the shown main window, as its menu does, and returns the screen.</summary>
+        public static T Open<T>(int n) where T : Control
+        {
+            MainForm.Default.Show();
+            MainForm.Default.OpenPanel(n);
+            Application.DoEvents();
+            return Find<T>(MainForm.Default);
+        }
+
+        public static System.Collections.Generic.IEnumerable<T> All<T>(Control root) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                if (c is T t) yield return t;
+                foreach (T inner in All<T>(c)) yield return inner;
+            }
+        }
+
+        public static T Find<T>(Control root) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                if (c is T t) return t;
+                T inner = Find<T>(c);
+                if (inner != null) return inner;
+            }
+            return null;
+        }
+
+        /// <summary>A new current user whose profile names the meter and the connection.</summary>
+        public static string NewUserWithMeter(string meterId, PublicFunction.DB_ConWayShow way, string mac = "000000000000")
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+            AddUser(new AddNewUser(AddNewUser.FType.AddUser), id, "User " + id);
+            var profile = new DataTable();
+            profile.Columns.Add("Name");
+            profile.Columns.Add("Value");
+            profile.Rows.Add("UserNo", PublicFunction.dr_Now_UserProfile["UserNo"]);
+            profile.Rows.Add("MeterNo", PublicFunction.getMeterNo(meterId));
+            profile.Rows.Add("ConWay", (int)way);
+            profile.Rows.Add("MeterBLEMAC", "'" + mac + "'");
+            PublicFunction.SaveUserProfile(profile);
+            return PublicFunction.dr_Now_UserProfile["UserNo"].ToString();
+        }
+
+        public static DataTable Readings(string userNo) =>
+            PublicFunction.DB.findData_MResult("where UserNo = " + userNo + " order by MDate desc, MTime desc");
 
         public static void AddUser(AddNewUser form, string id, string name)
         {

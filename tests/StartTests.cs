@@ -20,7 +20,7 @@ namespace Teldalor.Tests
             Assert.Equal(new[] { "en", "zh-TW" }, PublicFunction.dt_Lang.Rows.Cast<DataRow>().Select(r => r["LangResName"].ToString()));
             Assert.Equal(5, PublicFunction.dt_AllMeter.Rows.Count);
             Assert.Equal("U1", PublicFunction.dr_Now_UserProfile["UserID"].ToString());
-            var captions = MainForm.Default.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<MenuItem>()).Select(m => m.LabelStr).ToList();
+            var captions = App.All<MenuItem>(MainForm.Default).Select(m => m.LabelStr).ToList();
             Assert.Equal(7, captions.Count);
             Assert.Contains("BP chart", captions);
         }

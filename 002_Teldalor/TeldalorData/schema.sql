@@ -2,7 +2,9 @@
 -- GetDBData's own connection when TeldalorData/Result.teldalor_sql is missing.
 -- Unit codes are single bits: 1 mg/dL, 2 mmol/L, 4 umol/L, 8 g/dL, 16 %, 32 mmHg, 64 kPa,
 -- 128 degF, 256 degC, 512 cm, 1024 ft/in, 2048 kg, 4096 lb. Stored values: BG mg/dL, BP mmHg,
--- temperatures in tenths of degC, height cm, weight kg.
+-- temperatures in tenths of degC, height cm, weight kg; as the meters give them, ketone,
+-- lactate and hemoglobin in tenths of mmol/L (g/dL for hemoglobin), uric acid in tenths of
+-- mg/dL, cholesterol mg/dL, HCT %. UP_Time1..7 split the user's day into 8 periods (PAPSlot).
 
 CREATE TABLE SoftwareSetting (
     DBVersion INTEGER, MPShow INTEGER, BPShow INTEGER, IRTShow INTEGER, SlotTypeShow INTEGER,
@@ -71,6 +73,9 @@ CREATE TABLE UserProfile (
     GlucoseUnit INTEGER DEFAULT 1, KetoneUnit INTEGER DEFAULT 2, CHOLUnit INTEGER DEFAULT 1,
     UAUnit INTEGER DEFAULT 1, LactateUnit INTEGER DEFAULT 2, HbUnit INTEGER DEFAULT 8,
     HCTUnit INTEGER DEFAULT 16, BPUnit INTEGER DEFAULT 32, IRTUnit INTEGER DEFAULT 256,
+    UP_Time1 TEXT DEFAULT '06:00', UP_Time2 TEXT DEFAULT '09:00', UP_Time3 TEXT DEFAULT '11:00',
+    UP_Time4 TEXT DEFAULT '14:00', UP_Time5 TEXT DEFAULT '17:00', UP_Time6 TEXT DEFAULT '20:00',
+    UP_Time7 TEXT DEFAULT '22:00',
     TargetBG_L REAL DEFAULT 70,
     TargetBG_U REAL DEFAULT 180,
     TargetBG_AC_L REAL DEFAULT 70,

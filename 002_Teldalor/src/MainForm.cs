@@ -51,7 +51,8 @@ namespace Teldalor
         private ComboBox cb_User;
         private Button btn_AddUser;
         private Button btn_DeleteUser;
-        private Panel P_Menu;
+        private FlowLayoutPanel P_Body;
+        private FlowLayoutPanel P_Menu;
         private Panel P_Content;
         //選單項目與其標題的資源名稱
         private MenuItem[] menuItems;
@@ -77,7 +78,8 @@ namespace Teldalor
             cb_User = new ComboBox();
             btn_AddUser = new Button();
             btn_DeleteUser = new Button();
-            P_Menu = new Panel();
+            P_Body = new FlowLayoutPanel();
+            P_Menu = new FlowLayoutPanel();
             P_Content = new Panel();
             SuspendLayout();
             lb_User.Location = new Point(12, 16);
@@ -93,25 +95,34 @@ namespace Teldalor
             btn_DeleteUser.Location = new Point(556, 12);
             btn_DeleteUser.Size = new Size(130, 28);
             btn_DeleteUser.Click += (s, e) => new DeleteUser().ShowDialog();
-            P_Menu.Location = new Point(8, 52);
-            P_Menu.Size = new Size(154, 584);
+            // The menu and the content panel grow when a screen is scaled larger than designed.
+            P_Body.Location = new Point(8, 52);
+            P_Body.AutoSize = true;
+            P_Body.WrapContents = false;
+            P_Menu.FlowDirection = FlowDirection.TopDown;
+            P_Menu.WrapContents = false;
+            P_Menu.AutoSize = true;
+            P_Menu.MinimumSize = new Size(154, 0);
             menuItems = new MenuItem[MenuTypes.Length];
             for (int i = 0; i < MenuTypes.Length; i++)
             {
                 menuItems[i] = new MenuItem();
                 menuItems[i].MenuItem_Renamed = MenuTypes[i];
-                menuItems[i].Location = new Point(2, 4 + i * 44);
                 P_Menu.Controls.Add(menuItems[i]);
             }
-            P_Content.Location = new Point(170, 52);
             P_Content.Size = new Size(718, 584);
-            ClientSize = new Size(896, 644);
+            P_Content.BackColor = Color.FromArgb(46, 84, 140);
+            ClientSize = new Size(896, 648);
             Controls.Add(lb_User);
             Controls.Add(cb_User);
             Controls.Add(btn_AddUser);
             Controls.Add(btn_DeleteUser);
-            Controls.Add(P_Menu);
-            Controls.Add(P_Content);
+            Controls.Add(P_Body);
+            P_Content.MinimumSize = P_Content.Size;
+            P_Content.AutoSize = true;
+            P_Body.Controls.Add(P_Menu);
+            P_Body.Controls.Add(P_Content);
+            AutoSize = true;
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
             StartPosition = FormStartPosition.CenterScreen;
@@ -156,8 +167,12 @@ namespace Teldalor
         public void OpenPanel(int n)
         {
             Control panel;
+            string userID = PublicFunction.dr_Now_UserProfile == null ? "" : PublicFunction.dr_Now_UserProfile["UserID"].ToString();
             switch (n)
             {
+                case 1:
+                    panel = new UC_DownLoad(userID);
+                    break;
                 default:
                     return;
             }
@@ -189,10 +204,10 @@ namespace Teldalor
             if (PublicFunction.dr_Now_UserProfile != null)
             {
                 cb_User.SelectedValue = PublicFunction.dr_Now_UserProfile["UserNo"];
-            }
-            if (P_Panel != 0)
-            {
-                OpenPanel(P_Panel);
+                if (P_Panel != 0)
+                {
+                    OpenPanel(P_Panel);
+                }
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
 using System.IO.Ports;
 using System.Linq;
 using System.Globalization;
@@ -101,6 +103,196 @@ namespace Teldalor
             return getTeldalor_COM_Port_List();
         }
 
+        //量測儀清單 (顯示中, 依 OrderNo)
+        public static DataTable getMeterInfo_ALL()
+        {
+            return DB.getMeterInfo();
+        }
+
+        public static string getMeterNo(string meterID)
+        {
+            return DB.getMeterInfo_MeterID2AutoNo(meterID);
+        }
+
+        //該機種是否可設定時間 / 清除記憶
+        public static bool IfOfferUpdateTime(string meterID)
+        {
+            DataTable dt = DB.getMeterInfoByMeterID(meterID);
+            return dt != null && dt.Rows.Count > 0 && dt.Rows[0]["OfferUpdateTime"].ToString() == "1";
+        }
+
+        public static bool IfOfferClearData(string meterID)
+        {
+            DataTable dt = DB.getMeterInfoByMeterID(meterID);
+            return dt != null && dt.Rows.Count > 0 && dt.Rows[0]["OfferClearData"].ToString() == "1";
+        }
+
+        //連線測試成功後, 記下目前使用者的量測儀與連線方式
+        internal static void update_Now_UserProfile_MeterConnectInfo(UC_Step12.SelectMeterConnectInfo info)
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("Name", typeof(string));
+            dt.Columns.Add("Value", typeof(string));
+            dt.Rows.Add("UserNo", dr_Now_UserProfile["UserNo"].ToString());
+            dt.Rows.Add("MeterNo", info.sMeter_AutoNo);
+            dt.Rows.Add("ConWay", ((int)info.ConWay).ToString());
+            dt.Rows.Add("MeterComPort", info.iCOM_Port.ToString());
+            dt.Rows.Add("MeterBLEMAC", "'" + (info.BLE_MAC_ComPort ?? "").Replace("'", "''") + "'");
+            if (info.bMultiUser)
+            {
+                dt.Rows.Add("MeterUserNo", info.iMeterUserNo.ToString());
+            }
+            SaveUserProfile(dt);
+        }
+
+        public static bool ifDataExist(DataRow item, string userNo, string meterNo)
+        {
+            return DB.ifDataExist(item, userNo, meterNo);
+        }
+
+        public static bool AddRecoed2DB(DataRow item, string userNo, string meterNo, string saveDTime)
+        {
+            item["UserNo"] = userNo;
+            item["MeterNo"] = meterNo;
+            item["SaveDTime"] = saveDTime;
+            return DB.Insert2DB(item);
+        }
+
+        //依使用者的 UP_Time1..UP_Time7 將一天分為 8 個時段, 回傳 1..8; 都不符合時為 0
+        public static int findTimeSlot(string mTime)
+        {
+            string previous = "";
+            for (int i = 1; i <= 8; i++)
+            {
+                string bound = i == 8 ? "23:59" : dr_Now_UserProfile["UP_Time" + i].ToString();
+                if (string.CompareOrdinal(mTime, previous) > 0 && string.CompareOrdinal(mTime, bound) <= 0)
+                {
+                    return i;
+                }
+                previous = bound;
+            }
+            return 0;
+        }
+
+        //量測項目名稱: 血糖類 (0, 3) 依分析物代碼
+        public static string getParasTypeName(int parasType, int subType)
+        {
+            if ((parasType == (int)ParasType.BG || parasType == (int)ParasType.HCT) && subType >= 0 && subType <= 6)
+            {
+                return MainForm.Default.rm.GetString(MPShowKey[subType]);
+            }
+            return string.Empty;
+        }
+
+        //分析物 (GetDBData.MeasureType 0..6) 的儲存單位與其換算: 量測儀值 / RawScale 為基本單位的值
+        static readonly int[] BaseUnit = { 1, 2, 1, 1, 2, 8, 16 };
+        static readonly double[] RawScale = { 1, 10, 1, 10, 10, 10, 1 };
+        static readonly int[] OtherUnit = { 2, 0, 2, 4, 0, 2, 0 };
+        static readonly double[] OtherFactor = { 1 / 18.016, 0, 1 / 38.67, 59.48, 0, 0.6206, 0 };
+
+        //使用者為各分析物選的單位
+        static int UserUnit(int analyte)
+        {
+            global::My.Settings s = global::My.Settings.Default;
+            return new[] { s.GlucoseUnit, s.KetoneUnit, s.CHOLUnit, s.UAUnit, s.LactateUnit, s.HbUnit, s.HCTUnit }[analyte];
+        }
+
+        //各單位顯示的小數位數
+        static int UnitDecimals(int unit)
+        {
+            return unit == 2 || unit == 8 || unit == 64 || unit == 128 || unit == 256 ? 1 : 0;
+        }
+
+        //量測儀的值轉成使用者單位的文字, 附單位
+        public static string MP_Value(string meterNo, string subType, object rawValue, ParasType parasType)
+        {
+            float value = 0;
+            string unit = string.Empty;
+            MP_Value(meterNo, subType, rawValue, parasType, ref value, ref unit);
+            return value.ToString() + " " + unit;
+        }
+
+        public static void MP_Value(string meterNo, string subType, object rawValue, ParasType parasType, ref float value, ref string unit)
+        {
+            int analyte = Math.Max(0, Math.Min(6, Convert.ToInt32(subType)));
+            double v = Convert.ToDouble(rawValue, CultureInfo.InvariantCulture) / RawScale[analyte];
+            int code = UserUnit(analyte);
+            if (code != BaseUnit[analyte] && code == OtherUnit[analyte])
+            {
+                v *= OtherFactor[analyte];
+            }
+            else
+            {
+                code = BaseUnit[analyte];
+            }
+            value = (float)Math.Round(v, Math.Max(getMeterRound(meterNo, parasType), UnitDecimals(code)));
+            unit = getUnitString(code);
+        }
+
+        //量測儀該類量測值顯示的小數位數 (MeterInfo 的 RoundMP, RoundBP, RoundThermo)
+        public static int getMeterRound(string meterNo, ParasType type)
+        {
+            DataTable dt = DB.getMeterInfoByMeterNo(meterNo);
+            string column = type == ParasType.BP ? "RoundBP" : type == ParasType.Thermo ? "RoundThermo" : "RoundMP";
+            int round;
+            return dt != null && dt.Rows.Count > 0 && int.TryParse(dt.Rows[0][column].ToString(), out round) ? round : 0;
+        }
+
+        //血壓 mmHg 轉成使用者單位 (32 mmHg, 其他為 kPa)
+        public static float BPValueTransfer(float stored, int round)
+        {
+            if (global::My.Settings.Default.SBPUnit == 32)
+            {
+                return (float)Math.Round(stored, round);
+            }
+            return (float)Math.Round(stored * 0.133322, Math.Max(round, 1));
+        }
+
+        //體溫 (0.1 degC) 轉成使用者單位 (128 degF, 其他為 degC)
+        public static float ThermoValueTransfer(float storedTenths, int round)
+        {
+            double c = storedTenths / 10.0;
+            return (float)Math.Round(global::My.Settings.Default.SThermoUnit == 128 ? c * 9 / 5 + 32 : c, Math.Max(round, 1));
+        }
+
+        //下拉選單的寬度: 最寬的項目加上捲軸
+        public static int getComboboxDropDownWidth(DataTable items, ComboBox combo, Graphics g, string displayMember = "Display")
+        {
+            return getComboboxDropDownWidth(combo.Width, items, displayMember, g, combo.Font);
+        }
+
+        public static int getComboboxDropDownWidth(int minWidth, DataTable items, string displayMember, Graphics g, Font font)
+        {
+            int width = minWidth;
+            foreach (DataRow dr in items.Rows)
+            {
+                width = Math.Max(width, (int)g.MeasureString(dr[displayMember].ToString(), font).Width + SystemInformation.VerticalScrollBarWidth);
+            }
+            return width;
+        }
+
+        public static int getComboboxDropDownWidth_1(ComboBox combo, Graphics g)
+        {
+            int width = combo.Width;
+            foreach (object item in combo.Items)
+            {
+                width = Math.Max(width, (int)g.MeasureString(combo.GetItemText(item), combo.Font).Width + SystemInformation.VerticalScrollBarWidth);
+            }
+            return width;
+        }
+
+        //資料庫日期 yyyy/MM/dd 轉 DateTime
+        public static DateTime string2DateTime_Date(string stored)
+        {
+            return DateTime.ParseExact(stored, "yyyy/MM/dd", CultureInfo.InvariantCulture);
+        }
+
+        //資料庫時間 HH:mm 依格式顯示
+        public static string TimeFormat(string storedTime, string format)
+        {
+            return DateTime.ParseExact(storedTime, "HH:mm", CultureInfo.InvariantCulture).ToString(format);
+        }
+
         //資料庫儲存的日期格式 yyyy/MM/dd
         public static string DateTime2String_Date(DateTime d)
         {
@@ -199,6 +391,31 @@ namespace Teldalor
             pass,
             fail,
             NoSupport
+        }
+
+        public enum ParasType
+        {
+            BG = 0,
+            BP = 1,
+            Thermo = 2,
+            HCT = 3
+        }
+
+        public enum ext_falg
+        {
+            eNormal = 0,
+            eLow = 1,
+            eHigh = 2
+        }
+
+        public enum MeterSlotType
+        {
+            Gen = 0,
+            AC = 1,
+            PC = 2,
+            Exercise = 4,
+            BedTime = 5,
+            All = 99
         }
 
         public enum UserProfile

@@ -519,6 +519,9 @@ namespace TeldaLor.BLE_PcLink.Connection
                     try
                     {
                         conn_FLAG = ConnectBLE_FLAG.none;
+                        // Lowered before the scan starts, so the wait below cannot take the flag
+                        // left raised by an earlier scan.
+                        find_flag2 = false;
                         Task.Run(() => getDeviceList(false));
 
                         DateTime dt_start = DateTime.Now;

@@ -20,10 +20,17 @@ namespace TeldaLor.BLE_PcLink.Connection
             this.connection = connection;
         }
 
+        /// <summary>One scan at a time on a connection: scans share its result list.</summary>
         public Task<List<TeldalorDevice>> FindDevicesAsync()
         {
-            return Task.Run(() => connection.Find_BLE_Devices()
-                .Select(d => new TeldalorDevice { Devicename = d.deviceName, MAC = d.MAC }).ToList());
+            return Task.Run(() =>
+            {
+                lock (connection)
+                {
+                    return connection.Find_BLE_Devices()
+                        .Select(d => new TeldalorDevice { Devicename = d.deviceName, MAC = d.MAC }).ToList();
+                }
+            });
         }
     }
 }
