@@ -74,7 +74,9 @@ namespace Teldalor.Tests
         public static string NewUserWithMeter(string meterId, PublicFunction.DB_ConWayShow way, string mac = "000000000000")
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 8);
-            AddUser(new AddNewUser(AddNewUser.FType.AddUser), id, "User " + id);
+            // Reopening the shown screen for the new user closes the old one, whose grid may still
+            // validate what was typed in it.
+            Modal.Run(() => AddUser(new AddNewUser(AddNewUser.FType.AddUser), id, "User " + id));
             var profile = new DataTable();
             profile.Columns.Add("Name");
             profile.Columns.Add("Value");

@@ -14,6 +14,9 @@ namespace Teldalor.Tests
     {
         public static readonly List<string> Messages = new List<string>();
 
+        /// <summary>How a question (Yes/No message box) is answered.</summary>
+        public static DialogResult Answer = DialogResult.No;
+
         public static void Run(Action action, Action<Form> onForm = null)
         {
             var seen = new HashSet<Form>();
@@ -26,6 +29,7 @@ namespace Teldalor.Tests
                     if (f.GetType().Name == "MessageBoxForm")
                     {
                         Messages.Add((string)Field(f, "msgbox_text"));
+                        f.DialogResult = Answer;
                         f.Close();
                     }
                     else
@@ -50,6 +54,12 @@ namespace Teldalor.Tests
         public static object Field(object target, string name)
         {
             return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>Clicks a control (a picture-box button) as the mouse would.</summary>
+        public static void Press(Control button)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
         }
 
         /// <summary>Calls a control's event handler as a click on it would.</summary>

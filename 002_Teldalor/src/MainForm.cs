@@ -173,6 +173,9 @@ namespace Teldalor
                 case 1:
                     panel = new UC_DownLoad(userID);
                     break;
+                case 8:
+                    panel = new UC_MeterSet(userID);
+                    break;
                 default:
                     return;
             }
@@ -182,6 +185,8 @@ namespace Teldalor
             }
             P_Content.Controls.Clear();
             P_Content.Controls.Add(panel);
+            // A screen scaled smaller than designed still fills the panel.
+            panel.MinimumSize = P_Content.MinimumSize;
             P_Panel = n;
         }
 

@@ -215,18 +215,133 @@ namespace Teldalor
         public static void MP_Value(string meterNo, string subType, object rawValue, ParasType parasType, ref float value, ref string unit)
         {
             int analyte = Math.Max(0, Math.Min(6, Convert.ToInt32(subType)));
-            double v = Convert.ToDouble(rawValue, CultureInfo.InvariantCulture) / RawScale[analyte];
-            int code = UserUnit(analyte);
-            if (code != BaseUnit[analyte] && code == OtherUnit[analyte])
-            {
-                v *= OtherFactor[analyte];
-            }
-            else
-            {
-                code = BaseUnit[analyte];
-            }
+            int code;
+            double v = ToUserUnit(analyte, Convert.ToDouble(rawValue, CultureInfo.InvariantCulture), out code);
             value = (float)Math.Round(v, Math.Max(getMeterRound(meterNo, parasType), UnitDecimals(code)));
             unit = getUnitString(code);
+        }
+
+        //分析物的量測儀值轉成使用者單位; code 為該單位代碼
+        static double ToUserUnit(int analyte, double raw, out int code)
+        {
+            double v = raw / RawScale[analyte];
+            code = UserUnit(analyte);
+            if (code != BaseUnit[analyte] && code == OtherUnit[analyte])
+            {
+                return v * OtherFactor[analyte];
+            }
+            code = BaseUnit[analyte];
+            return v;
+        }
+
+        //目標範圍的儲存值 (量測儀單位) 轉成使用者單位, 與其小數位數
+        static double TargetToUser(int type, double stored, out int decimals)
+        {
+            if (type >= 0 && type <= 6)
+            {
+                int code;
+                double v = ToUserUnit(type, stored, out code);
+                decimals = Math.Max(UnitDecimals(code), RawScale[type] > 1 ? 1 : 0);
+                return v;
+            }
+            bool bp = type == (int)UserProfile.BP_Sys || type == (int)UserProfile.BP_Dia;
+            decimals = type == (int)GetDBData.MeasureType.Thermo || bp && global::My.Settings.Default.SBPUnit != 32 ? 1 : 0;
+            if (type == (int)GetDBData.MeasureType.Thermo) return ThermoValueTransfer((float)stored, 1);
+            return bp ? BPValueTransfer((float)stored, 0) : stored;
+        }
+
+        //使用者單位的目標值換回儲存值
+        static double TargetToStored(int type, double display)
+        {
+            if (type >= 0 && type <= 6)
+            {
+                if (UserUnit(type) != BaseUnit[type] && UserUnit(type) == OtherUnit[type])
+                {
+                    display /= OtherFactor[type];
+                }
+                return display * RawScale[type];
+            }
+            if (type == (int)GetDBData.MeasureType.Thermo)
+            {
+                return (global::My.Settings.Default.SThermoUnit == 128 ? (display - 32) * 5 / 9 : display) * 10;
+            }
+            if ((type == (int)UserProfile.BP_Sys || type == (int)UserProfile.BP_Dia) && global::My.Settings.Default.SBPUnit != 32)
+            {
+                return display / 0.133322;
+            }
+            return display;
+        }
+
+        //目前使用者的目標上限或下限, 以使用者單位的文字
+        public static string getUserProfil_TargerRange(int type, bool upper)
+        {
+            double stored;
+            double.TryParse(dr_Now_UserProfile[getUserProfileLoAndUp(type, upper)].ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out stored);
+            int decimals;
+            double v = TargetToUser(type, stored, out decimals);
+            return Math.Round(v, decimals).ToString();
+        }
+
+        //使用者單位輸入的值換成儲存 (量測儀) 單位的文字
+        public static string ValueChangeByUnit(int type, string displayValue)
+        {
+            double v = TargetToStored(type, Convert.ToDouble(displayValue));
+            return Math.Round(v, 1).ToString(CultureInfo.InvariantCulture);
+        }
+
+        //使用者目前在該量測項目的單位名稱
+        public static string getUserSetting_Unit_Name(int type)
+        {
+            if (type >= 0 && type <= 6)
+            {
+                int code;
+                ToUserUnit(type, 0, out code);
+                return getUnitString(code);
+            }
+            if (type == (int)GetDBData.MeasureType.Thermo) return getUnitString(global::My.Settings.Default.SThermoUnit);
+            if (type == (int)UserProfile.BP_HR) return MainForm.Default.rm.GetString("BPM");
+            return getUnitString(global::My.Settings.Default.SBPUnit);
+        }
+
+        //值 (使用者單位) 是否在儲存單位 min..max 換算後的範圍內; 不在時 strRange 為上限文字
+        public static bool CheckTypeAndRange(int type, string value, float min, float max, ref string strRange)
+        {
+            int decimals;
+            double low = TargetToUser(type, min, out decimals);
+            double high = Math.Round(TargetToUser(type, max, out decimals), decimals);
+            double v = Convert.ToDouble(value);
+            if (v >= low && v <= high)
+            {
+                return true;
+            }
+            strRange = high.ToString();
+            return false;
+        }
+
+        //使用者單位是否可有小數
+        public static bool checkUnit_Decimal(string value, int type)
+        {
+            int decimals;
+            TargetToUser(type, 0, out decimals);
+            return decimals > 0;
+        }
+
+        public static bool IsNumeric(string s)
+        {
+            double d;
+            return double.TryParse(s, NumberStyles.Any, CultureInfo.CurrentCulture, out d);
+        }
+
+        //是否為數字; isInteger 為是否沒有小數部分
+        public static bool IsInteger(string s, ref bool isInteger)
+        {
+            double d;
+            if (!double.TryParse(s, NumberStyles.Any, CultureInfo.CurrentCulture, out d))
+            {
+                return false;
+            }
+            isInteger = d == Math.Floor(d);
+            return true;
         }
 
         //量測儀該類量測值顯示的小數位數 (MeterInfo 的 RoundMP, RoundBP, RoundThermo)
