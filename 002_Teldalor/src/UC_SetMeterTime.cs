@@ -8,29 +8,13 @@ namespace Teldalor
     /// Step 3 of setting a meter's clock: the date and time to send (now by default), Next sends
     /// it, Back returns to the meter choice.
     /// </summary>
-    public class UC_SetMeterTime : UserControl
+    public class UC_SetMeterTime : StepPage
     {
-        internal delegate void returnEvent(bool bIsNext);
-        internal event returnEvent rtEvent_Button;
-
-        internal Label lb_Title;
-        internal Label lb_MSG;
-        internal PictureBox PB_Next;
-        internal PictureBox PB_Back;
-        internal DateTimePicker DTP_Date;
-        internal DateTimePicker DTP_Time;
-        private ToolTip TT_MeterSet;
+        internal DateTimePicker DTP_Date = new DateTimePicker();
+        internal DateTimePicker DTP_Time = new DateTimePicker();
 
         public UC_SetMeterTime()
         {
-            lb_Title = new Label();
-            lb_MSG = new Label();
-            PB_Next = new PictureBox();
-            PB_Back = new PictureBox();
-            DTP_Date = new DateTimePicker();
-            DTP_Time = new DateTimePicker();
-            TT_MeterSet = new ToolTip();
-            StepPage.Build(this, lb_Title, lb_MSG, PB_Next, PB_Back);
             DTP_Date.Format = DateTimePickerFormat.Custom;
             DTP_Date.Location = new Point(50, 173);
             DTP_Date.Size = new Size(200, 26);
@@ -39,11 +23,8 @@ namespace Teldalor
             DTP_Time.ShowUpDown = true;
             DTP_Time.Location = new Point(270, 173);
             DTP_Time.Size = new Size(120, 26);
-            Controls.Add(DTP_Date);
-            Controls.Add(DTP_Time);
-            PB_Next.Click += (s, e) => { if (rtEvent_Button != null) rtEvent_Button(true); };
-            PB_Back.Click += (s, e) => { if (rtEvent_Button != null) rtEvent_Button(false); };
-            Load += (s, e) => reLoadUI();
+            panel1.Controls.Add(DTP_Date);
+            panel1.Controls.Add(DTP_Time);
             reload();
         }
 
@@ -55,13 +36,9 @@ namespace Teldalor
 
         internal void reLoadUI()
         {
-            lb_Title.Text = MainForm.Default.rm.GetString("Step") + "3";
-            lb_MSG.Text = MainForm.Default.rm.GetString("MeterSet_SetTime");
-            lb_MSG.ForeColor = Color.Navy;
+            ShowStep(MainForm.Default.rm.GetString("MeterSet_SetTime"));
             DTP_Date.CustomFormat = MainForm.sDateFormat;
-            lb_Title.Visible = PB_Next.Visible = PB_Back.Visible = DTP_Date.Enabled = DTP_Time.Enabled = true;
-            TT_MeterSet.SetToolTip(PB_Back, MainForm.Default.rm.GetString("Button_Back"));
-            TT_MeterSet.SetToolTip(PB_Next, MainForm.Default.rm.GetString("Button_Next"));
+            DTP_Date.Enabled = DTP_Time.Enabled = true;
         }
 
         internal DateTime getTime()
@@ -71,9 +48,7 @@ namespace Teldalor
 
         internal void setMSG(string p, bool OK)
         {
-            lb_MSG.Text = p;
-            lb_MSG.ForeColor = OK ? Color.Navy : Color.Red;
-            PB_Next.Visible = PB_Back.Visible = lb_Title.Visible = false;
+            ShowResult(p, OK);
             DTP_Date.Enabled = DTP_Time.Enabled = false;
         }
     }

@@ -23,9 +23,14 @@ namespace My.Resources
             }
         }
 
-        private static Bitmap Image(string name)
+        //A copy drawn at once: the bitmap that GetObject gives is read from a stream that does not
+        //stay open.
+        internal static Bitmap Image(string name)
         {
-            return (Bitmap)ResourceManager.GetObject(name);
+            using (Bitmap stored = (Bitmap)ResourceManager.GetObject(name))
+            {
+                return new Bitmap(stored);
+            }
         }
 
         internal static Bitmap Button_Back { get { return Image("Button_Back"); } }
