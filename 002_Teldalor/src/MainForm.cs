@@ -176,6 +176,9 @@ namespace Teldalor
                 case 8:
                     panel = new UC_MeterSet(userID);
                     break;
+                case 9:
+                    panel = new SoftwareSet();
+                    break;
                 default:
                     return;
             }

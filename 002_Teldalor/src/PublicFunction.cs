@@ -9,6 +9,19 @@ using System.Globalization;
 
 namespace Teldalor
 {
+    /// <summary>SoftwareSetting.DBVersion from which a feature exists.</summary>
+    public enum DBVersion
+    {
+        Version_108 = 108
+    }
+
+    /// <summary>UC_Meter.checkUIbySave's answers.</summary>
+    public enum popSyncReturnCode
+    {
+        notEmpty = 1,
+        comError = 2
+    }
+
     /// <summary>
     /// Shared tables and helpers of every screen, backed by GetDBData.
     /// </summary>
@@ -77,6 +90,41 @@ namespace Teldalor
                 }
             }
             return dt;
+        }
+
+        //遮罩欄位 (MPShow, BPShow, IRTShow) 的第 bit 位元的量測項目
+        internal static GetDBData.Meter_Measure DB2LocalResource_2(string dbColumn, int bit)
+        {
+            return DB2LocalResource(dbColumn, bit);
+        }
+
+        //軟體支援的單位 (或日期格式) 清單, 欄位 Display/Value
+        public static DataTable getSoftwareSettingSupportUnit(GetDBData.MeasureType type)
+        {
+            DataTable dt = DB.getSoftwareSupportUnit(type);
+            if (dt == null)
+            {
+                dt = new DataTable();
+                dt.Columns.Add("Display", typeof(string));
+                dt.Columns.Add("Value", typeof(string));
+            }
+            return dt;
+        }
+
+        public static DataTable getMeterUnitShow(string meterID)
+        {
+            return DB.getMeterInfo_UnitShow(meterID);
+        }
+
+        //資料庫日期 yyyy/MM/dd 依格式顯示; 空白時回傳空字串
+        public static string DateFormat(string storedDate, string format)
+        {
+            DateTime d;
+            if (!DateTime.TryParseExact(storedDate, "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+            {
+                return string.Empty;
+            }
+            return d.ToString(format, CultureInfo.InvariantCulture);
         }
 
         //量測項目依餐別 (0 一般, 1 餐前, 2 餐後) 轉成目標範圍的項目; 餐前、餐後未開放時 Name 為空

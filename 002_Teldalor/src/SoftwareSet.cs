@@ -89,16 +89,16 @@ namespace Teldalor
                         case GetDBData.MeasureType.Lactate:
                             nowUnit = global::My.Settings.Default.LactateUnit.ToString();
                             break;
-                        case GetDBData.MeasureType.HGB:
+                        case GetDBData.MeasureType.Hb:
                             nowUnit = global::My.Settings.Default.HbUnit.ToString();
                             break;
                         case GetDBData.MeasureType.HCT:
                             nowUnit = global::My.Settings.Default.HCTUnit.ToString();
                             break;
-                        case GetDBData.MeasureType.SBP:
+                        case GetDBData.MeasureType.BP:
                             nowUnit = global::My.Settings.Default.SBPUnit.ToString();
                             break;
-                        case GetDBData.MeasureType.SThermo:
+                        case GetDBData.MeasureType.Thermo:
                             nowUnit = global::My.Settings.Default.SThermoUnit.ToString();
                             break;
                     }
@@ -368,12 +368,12 @@ namespace Teldalor
             dt_temp.Rows.Add("UserNo", PublicFunction.dr_Now_UserProfile["UserNo"]);
             // Rows are read by position: 0 is language, 1 is height, 2 is weight and 3 is date
             // format. Changing the row order in getComboData breaks this mapping.
-            dt_temp.Rows.Add("LanguageNo", DGV_personal.Rows[0].Cells[1].Value.ToString());
-            dt_temp.Rows.Add("HeightUnit", DGV_personal.Rows[1].Cells[1].Value.ToString()); //身高
-            dt_temp.Rows.Add("WeightUnit", DGV_personal.Rows[2].Cells[1].Value.ToString()); //體重
+            dt_temp.Rows.Add("LanguageNo", CellValue(DGV_personal.Rows[0].Cells[1]));
+            dt_temp.Rows.Add("HeightUnit", CellValue(DGV_personal.Rows[1].Cells[1])); //身高
+            dt_temp.Rows.Add("WeightUnit", CellValue(DGV_personal.Rows[2].Cells[1])); //體重
             if (Convert.ToInt32(PublicFunction.dt_SoftSetting.Rows[0]["DBVersion"]) >= (int)DBVersion.Version_108)
             {
-                dt_temp.Rows.Add("Date_Format", DGV_personal.Rows[3].Cells[1].Value.ToString());
+                dt_temp.Rows.Add("Date_Format", CellValue(DGV_personal.Rows[3].Cells[1]));
             }
 
             // Each index i is matched against the row Tag, which is the numeric measure type. The
@@ -438,6 +438,25 @@ namespace Teldalor
         /// Returns the chosen unit value for the row tagged with measure type p, or "-1" if there
         /// is no such row.
         /// </summary>
+        /// <summary>
+        /// The ValueMember value of a drop-down cell. Some WinForms implementations (Mono's)
+        /// leave the display text in the cell after an edit, so it is looked up again.
+        /// </summary>
+        private static string CellValue(DataGridViewCell cell)
+        {
+            DataGridViewComboBoxCell combo = cell as DataGridViewComboBoxCell;
+            DataTable items = combo == null ? null : combo.DataSource as DataTable;
+            string value = cell.Value.ToString();
+            if (items != null)
+            {
+                foreach (DataRow dr in items.Rows)
+                {
+                    if (dr[combo.DisplayMember].ToString() == value) return dr[combo.ValueMember].ToString();
+                }
+            }
+            return value;
+        }
+
         private string findNowUnit(int p)
         {
             string sResult = "-1";
@@ -445,7 +464,7 @@ namespace Teldalor
             {
                 if (dataGridView1.Rows[i].Cells[0].Tag.ToString() == p.ToString())
                 {
-                    sResult = dataGridView1.Rows[i].Cells[1].Value.ToString();
+                    sResult = CellValue(dataGridView1.Rows[i].Cells[1]);
                     break;
                 }
             }
