@@ -88,6 +88,24 @@ namespace Teldalor.Tests
             return PublicFunction.dr_Now_UserProfile["UserNo"].ToString();
         }
 
+        /// <summary>Stores readings for a user as a download would: (days ago, time, kind, v1, v2, v3).</summary>
+        public static void Store(string userNo, params (int daysAgo, string time, int kind, double v1, double v2, double v3)[] readings)
+        {
+            foreach (var r in readings)
+            {
+                DataRow row = PublicFunction.DB.findData_MResult("where 1 = 0").NewRow();
+                foreach (DataColumn c in row.Table.Columns) row[c] = 0;
+                row["MDate"] = PublicFunction.DateTime2String_Date(DateTime.Today.AddDays(-r.daysAgo));
+                row["MTime"] = r.time;
+                row["PParasType"] = r.kind;
+                row["PValue1"] = r.v1;
+                row["PValue2"] = r.v2;
+                row["PValue3"] = r.v3;
+                row["MeterNo"] = 3;
+                PublicFunction.AddRecoed2DB(row, userNo, "3", "2026/12/01 08:00:00");
+            }
+        }
+
         public static DataTable Readings(string userNo) =>
             PublicFunction.DB.findData_MResult("where UserNo = " + userNo + " order by MDate desc, MTime desc");
 

@@ -35,6 +35,7 @@ namespace Teldalor
         public static string sTimeFormat = "HH:mm";
         public static string APPLang = string.Empty;
 
+        public static PCLinkMSChart.ChartColors MSChart_color = new PCLinkMSChart.ChartColors();
         public static PCLinkLib_Connect PCL_Connect = new PCLinkLib_Connect();
         public static BLEConnection BLE_win = new BLEConnection();
 
@@ -172,6 +173,9 @@ namespace Teldalor
             {
                 case 1:
                     panel = new UC_DownLoad(userID);
+                    break;
+                case 6:
+                    panel = new BPChartScatter();
                     break;
                 case 8:
                     panel = new UC_MeterSet(userID);

@@ -151,6 +151,76 @@ namespace Teldalor
             return getTeldalor_COM_Port_List();
         }
 
+        //量測結果; 查詢失敗時為空表
+        public static DataTable findData_MResult(string whereOrder)
+        {
+            return DB.findData_MResult(whereOrder) ?? new DataTable();
+        }
+
+        public static string DateTime2String_Time(DateTime t)
+        {
+            return t.ToString("HH:mm", CultureInfo.InvariantCulture);
+        }
+
+        //開始日期不可晚於結束日期
+        public static bool checkTimeRange(DateTime from, DateTime to)
+        {
+            return from <= to;
+        }
+
+        public static string DateRange2Lang(int dateRange)
+        {
+            switch ((DateRange)dateRange)
+            {
+                case DateRange.All: return MainForm.Default.rm.GetString("RAll");
+                case DateRange.Userdefine: return MainForm.Default.rm.GetString("UserDefine");
+                default: return MainForm.Default.rm.GetString("DateRange_" + (DateRange)dateRange);
+            }
+        }
+
+        //量測項目名稱: MP 依分析物代碼, THERMO 依量測部位
+        public static string getParasTypeName(MeterType meterType, int subType)
+        {
+            if (meterType == MeterType.THERMO)
+            {
+                return subType >= 0 && subType <= 3 ? MainForm.Default.rm.GetString("Site_" + subType) : string.Empty;
+            }
+            return getParasTypeName((int)ParasType.BG, subType);
+        }
+
+        //目前使用者的目標上下限 (使用者單位); 沒有目標時不變
+        public static void getTarget(ref float high, ref float low, int type)
+        {
+            if (getUserProfileLoAndUp(type, true) == string.Empty) return;
+            high = Convert.ToSingle(getUserProfil_TargerRange(type, true));
+            low = Convert.ToSingle(getUserProfil_TargerRange(type, false));
+        }
+
+        //血壓圖的圖例位置 (圖表寬、高的百分比)
+        public static void Legend_Convert_BP(ref float x, ref float y)
+        {
+            x = 78f;
+            y = 4f;
+        }
+
+        //依標籤左緣到 rightLimitX 的寬度將標籤文字換行
+        public static string stringWrap(Label label, int rightLimitX, Graphics g)
+        {
+            float width = rightLimitX - label.Left;
+            string result = string.Empty, line = string.Empty;
+            foreach (string word in label.Text.Split(' '))
+            {
+                string next = line.Length == 0 ? word : line + " " + word;
+                if (line.Length > 0 && g.MeasureString(next, label.Font).Width > width)
+                {
+                    result += line + Environment.NewLine;
+                    next = word;
+                }
+                line = next;
+            }
+            return result + line;
+        }
+
         //量測儀清單 (顯示中, 依 OrderNo)
         public static DataTable getMeterInfo_ALL()
         {
@@ -579,6 +649,23 @@ namespace Teldalor
             Exercise = 4,
             BedTime = 5,
             All = 99
+        }
+
+        public enum DateRange
+        {
+            Month_1 = 0,
+            Month_2 = 1,
+            halfyear = 2,
+            year = 3,
+            All = 99,
+            Userdefine = 100
+        }
+
+        public enum MeterType
+        {
+            MP,
+            BP,
+            THERMO
         }
 
         public enum UserProfile
