@@ -174,14 +174,23 @@ namespace Teldalor
                 case 1:
                     panel = new UC_DownLoad(userID);
                     break;
+                case 4:
+                    panel = new BGPrintReport();
+                    break;
                 case 6:
                     panel = new BPChartScatter();
+                    break;
+                case 7:
+                    panel = new BPPrintReport();
                     break;
                 case 8:
                     panel = new UC_MeterSet(userID);
                     break;
                 case 9:
                     panel = new SoftwareSet();
+                    break;
+                case 13:
+                    panel = new ThermoPrintReport();
                     break;
                 default:
                     return;

@@ -221,6 +221,165 @@ namespace Teldalor
             return result + line;
         }
 
+        //時段名稱; 不在清單的代碼以數字顯示
+        public static string MeterSlotType2Lang(MeterSlotType slot)
+        {
+            return MeterSlotType2Lang((int)slot);
+        }
+
+        public static string MeterSlotType2Lang(int slot)
+        {
+            if (slot == (int)MeterSlotType.All) return MainForm.Default.rm.GetString("RAll");
+            return MainForm.Default.rm.GetString("Slot_" + slot) ?? slot.ToString();
+        }
+
+        //血糖類的量測項目 (GetDBData.MeasureType 0..6) 即量測儀存的分析物代碼
+        public static int DB_MP_Convert2_DLL(int mpType)
+        {
+            return mpType;
+        }
+
+        public static string getParasTypeName2(int parasType, int mpType)
+        {
+            return getParasTypeName(parasType, DB_MP_Convert2_DLL(mpType));
+        }
+
+        //依時段下拉選單的餐前、餐後取該量測項目的目標; 其他時段用一般目標
+        public static void getTarget(ref float high, ref float low, int mpType, ComboBox slotCombo)
+        {
+            int slot = Convert.ToInt32(slotCombo.SelectedValue);
+            if (slot == (int)MeterSlotType.AC || slot == (int)MeterSlotType.PC)
+            {
+                mpType = (int)GetDBData.MeasureType.Glucose_Gen + mpType * 3 + slot;
+            }
+            getTarget(ref high, ref low, mpType);
+        }
+
+        //每個時段一條圖表數列: 99 為選單中除「全部」外的每個時段
+        static List<T> Series<T>(int querySlot, ComboBox slotCombo) where T : PCLinkMSChart.Series_infomation, new()
+        {
+            List<T> list = new List<T>();
+            foreach (object item in slotCombo.Items)
+            {
+                int slot = Convert.ToInt32(((DataRowView)item).Row.ItemArray[1]);
+                if (slot != (int)MeterSlotType.All && (querySlot == (int)MeterSlotType.All || querySlot == slot))
+                {
+                    list.Add(new T { Name = MeterSlotType2Lang(slot), Slot = slot });
+                }
+            }
+            return list;
+        }
+
+        public static List<PCLinkMSChart.Series_infomation_Linear> getSeries_infomation_Linear(int querySlot, ComboBox slotCombo) { return Series<PCLinkMSChart.Series_infomation_Linear>(querySlot, slotCombo); }
+        public static List<PCLinkMSChart.Series_infomation_Time> getSeries_infomation_Time(int querySlot, ComboBox slotCombo) { return Series<PCLinkMSChart.Series_infomation_Time>(querySlot, slotCombo); }
+        public static List<PCLinkMSChart.Series_infomation_Week> getSeries_infomation_Week(int querySlot, ComboBox slotCombo) { return Series<PCLinkMSChart.Series_infomation_Week>(querySlot, slotCombo); }
+        public static List<PCLinkMSChart.Series_infomation_Linear> getSeries_infomation_Linear(string name, int slot) { return new List<PCLinkMSChart.Series_infomation_Linear> { new PCLinkMSChart.Series_infomation_Linear { Name = name, Slot = slot } }; }
+        public static List<PCLinkMSChart.Series_infomation_Time> getSeries_infomation_Time(string name, int slot) { return new List<PCLinkMSChart.Series_infomation_Time> { new PCLinkMSChart.Series_infomation_Time { Name = name, Slot = slot } }; }
+        public static List<PCLinkMSChart.Series_infomation_Week> getSeries_infomation_Week(string name, int slot) { return new List<PCLinkMSChart.Series_infomation_Week> { new PCLinkMSChart.Series_infomation_Week { Name = name, Slot = slot } }; }
+
+        //參數圖的圖例位置 (圖表寬、高的百分比)
+        public static void Legend_Convert(int seriesCount, ref float x, ref float y)
+        {
+            x = 78f;
+            y = 4f;
+        }
+
+        //身高 (公分) 的呎、其餘的吋, 體重 (公斤) 的磅
+        public static float chFormValue_Height_Feet(float cm)
+        {
+            return (float)Math.Floor(cm / 30.48);
+        }
+
+        public static float chFormValue_Height_Inch(float cm)
+        {
+            return cm / 2.54f - 12 * chFormValue_Height_Feet(cm);
+        }
+
+        public static float chFormValue_Weight(float kg)
+        {
+            return kg * 2.20462f;
+        }
+
+        //count 佔 total 的百分比; total 為 0 時為 "0"
+        public static string PercentValue(int total, int count)
+        {
+            return total == 0 ? "0" : Math.Round(count * 100.0 / total, 1).ToString(CultureInfo.InvariantCulture);
+        }
+
+        //全部、高於、範圍內、低於目標四組的筆數、平均、最大、最小、標準差 (不變文化的數字; 空組為 "0")
+        static string[] ReportValue(IEnumerable<double> values, double high, double low)
+        {
+            List<double> all = values.ToList();
+            List<double>[] groups = { all, all.Where(v => v > high).ToList(), all.Where(v => v >= low && v <= high).ToList(), all.Where(v => v < low).ToList() };
+            List<string> r = new List<string>();
+            foreach (List<double> g in groups)
+            {
+                double avg = g.Count == 0 ? 0 : g.Average();
+                double sd = g.Count < 2 ? 0 : Math.Sqrt(g.Sum(v => (v - avg) * (v - avg)) / (g.Count - 1));
+                r.Add(g.Count.ToString());
+                r.AddRange(new[] { avg, g.Count == 0 ? 0 : g.Max(), g.Count == 0 ? 0 : g.Min(), sd }.Select(v => v.ToString(CultureInfo.InvariantCulture)));
+            }
+            return r.ToArray();
+        }
+
+        static IEnumerable<DataRow> Rows(DataTable data)
+        {
+            return data == null ? Enumerable.Empty<DataRow>() : data.Rows.Cast<DataRow>();
+        }
+
+        //血壓: series 1 收縮壓, 2 舒張壓 (使用者單位), 3 脈搏
+        public static void BPreportValue(int series, DataTable data, float high, float low,
+            out string n1, out string avg1, out string max1, out string min1, out string sd1,
+            out string n2, out string avg2, out string max2, out string min2, out string sd2,
+            out string n3, out string avg3, out string max3, out string min3, out string sd3,
+            out string n4, out string avg4, out string max4, out string min4, out string sd4)
+        {
+            string[] r = ReportValue(Rows(data).Select(dr =>
+            {
+                float v = Convert.ToSingle(dr["PValue" + series], CultureInfo.InvariantCulture);
+                return (double)(series == 3 ? v : BPValueTransfer(v, getMeterRound(dr["MeterNo"].ToString(), ParasType.BP)));
+            }), high, low);
+            n1 = r[0]; avg1 = r[1]; max1 = r[2]; min1 = r[3]; sd1 = r[4];
+            n2 = r[5]; avg2 = r[6]; max2 = r[7]; min2 = r[8]; sd2 = r[9];
+            n3 = r[10]; avg3 = r[11]; max3 = r[12]; min3 = r[13]; sd3 = r[14];
+            n4 = r[15]; avg4 = r[16]; max4 = r[17]; min4 = r[18]; sd4 = r[19];
+        }
+
+        //血糖類: 有數值 (狀態 0) 的讀值, 換成使用者單位
+        public static void MPreportValue(DataTable data, double upper, double lower,
+            out string n1, out string avg1, out string max1, out string min1, out string sd1,
+            out string n2, out string avg2, out string max2, out string min2, out string sd2,
+            out string n3, out string avg3, out string max3, out string min3, out string sd3,
+            out string n4, out string avg4, out string max4, out string min4, out string sd4)
+        {
+            string[] r = ReportValue(Rows(data).Where(dr => dr["PMeasuredStatus"].ToString() == "0").Select(dr =>
+            {
+                float v = 0;
+                string unit = "";
+                MP_Value(dr["MeterNo"].ToString(), dr["PParasSubType"].ToString(), dr["PValue1"], (ParasType)Convert.ToInt32(dr["PParasType"]), ref v, ref unit);
+                return (double)v;
+            }), upper, lower);
+            n1 = r[0]; avg1 = r[1]; max1 = r[2]; min1 = r[3]; sd1 = r[4];
+            n2 = r[5]; avg2 = r[6]; max2 = r[7]; min2 = r[8]; sd2 = r[9];
+            n3 = r[10]; avg3 = r[11]; max3 = r[12]; min3 = r[13]; sd3 = r[14];
+            n4 = r[15]; avg4 = r[16]; max4 = r[17]; min4 = r[18]; sd4 = r[19];
+        }
+
+        //體溫: 有數值 (狀態 0) 的讀值, 換成使用者單位
+        public static void IRTreportValue(DataTable data, double upper, double lower,
+            out string n1, out string avg1, out string max1, out string min1, out string sd1,
+            out string n2, out string avg2, out string max2, out string min2, out string sd2,
+            out string n3, out string avg3, out string max3, out string min3, out string sd3,
+            out string n4, out string avg4, out string max4, out string min4, out string sd4)
+        {
+            string[] r = ReportValue(Rows(data).Where(dr => dr["PMeasuredStatus"].ToString() == "0").Select(dr =>
+                (double)ThermoValueTransfer(Convert.ToSingle(dr["PValue1"], CultureInfo.InvariantCulture), getMeterRound(dr["MeterNo"].ToString(), ParasType.Thermo))), upper, lower);
+            n1 = r[0]; avg1 = r[1]; max1 = r[2]; min1 = r[3]; sd1 = r[4];
+            n2 = r[5]; avg2 = r[6]; max2 = r[7]; min2 = r[8]; sd2 = r[9];
+            n3 = r[10]; avg3 = r[11]; max3 = r[12]; min3 = r[13]; sd3 = r[14];
+            n4 = r[15]; avg4 = r[16]; max4 = r[17]; min4 = r[18]; sd4 = r[19];
+        }
+
         //量測儀清單 (顯示中, 依 OrderNo)
         public static DataTable getMeterInfo_ALL()
         {
@@ -666,6 +825,16 @@ namespace Teldalor
             MP,
             BP,
             THERMO
+        }
+
+        public enum SlotTypes
+        {
+            individual = 3
+        }
+
+        public enum DB_MPType
+        {
+            IRT = 8
         }
 
         public enum UserProfile
