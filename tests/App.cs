@@ -88,8 +88,8 @@ namespace Teldalor.Tests
             return PublicFunction.dr_Now_UserProfile["UserNo"].ToString();
         }
 
-        /// <summary>Stores readings for a user as a download would: (days ago, time, kind, v1, v2, v3).</summary>
-        public static void Store(string userNo, params (int daysAgo, string time, int kind, double v1, double v2, double v3)[] readings)
+        /// <summary>Stores readings for a user as a download would: (days ago, time, kind, v1, v2, v3, meal slot).</summary>
+        public static void Store(string userNo, params (int daysAgo, string time, int kind, double v1, double v2, double v3, int slot)[] readings)
         {
             foreach (var r in readings)
             {
@@ -101,6 +101,7 @@ namespace Teldalor.Tests
                 row["PValue1"] = r.v1;
                 row["PValue2"] = r.v2;
                 row["PValue3"] = r.v3;
+                row["PMeterSlotType"] = r.slot;
                 row["MeterNo"] = 3;
                 PublicFunction.AddRecoed2DB(row, userNo, "3", "2026/12/01 08:00:00");
             }

@@ -16,7 +16,7 @@ namespace Teldalor.Tests
         static BPChartScatter OpenWithReadings()
         {
             string userNo = App.NewUserWithMeter("TD3128", PublicFunction.DB_ConWayShow.Cable);
-            App.Store(userNo, (1, "08:00", 1, 120, 80, 70), (3, "20:30", 1, 135, 88, 74), (40, "09:00", 1, 150, 95, 80));
+            App.Store(userNo, (1, "08:00", 1, 120, 80, 70, 0), (3, "20:30", 1, 135, 88, 74, 0), (40, "09:00", 1, 150, 95, 80, 0));
             return App.Open<BPChartScatter>(6);
         }
 

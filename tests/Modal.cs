@@ -53,7 +53,11 @@ namespace Teldalor.Tests
 
         public static object Field(object target, string name)
         {
-            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+            for (Type t = target.GetType(); ; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) return f.GetValue(target);
+            }
         }
 
         /// <summary>Clicks a control (a picture-box button) as the mouse would.</summary>
