@@ -79,7 +79,7 @@ namespace Teldalor
             ComboBox1.DisplayMember = "Display";
             ComboBox1.ValueMember = "value";
             // If the general slot is not in the list, no item gets selected.
-            ComboBox1.SelectedValue = PublicFunction.MeterSlotType.Gen;
+            ComboBox1.SelectedValue = (int)PublicFunction.MeterSlotType.Gen;
             // The Graphics object measures item text so the drop-down is wide enough for the
             // longest entry.
             var g = CreateGraphics();
