@@ -433,7 +433,7 @@ namespace PCLinkMSChart
             series.Clear();
             foreach (Series_infomation slot in slots)
             {
-                Series s = NewSeries((parameter + " " + slot.Name).Trim(), false, join);
+                Series s = NewSeries(slot.Name == parameter ? slot.Name : (parameter + " " + slot.Name).Trim(), false, join);
                 foreach (MPDataStruct r in Para1DataList.Where(r => r.hasValue && (slot.Slot == 99 || r.PSlot == slot.Slot)))
                 {
                     s.Points.Add(new PointF(Place(r.mDate, r.mTime), r.PValue));
