@@ -77,6 +77,13 @@ namespace Teldalor.Tests
             // Reopening the shown screen for the new user closes the old one, whose grid may still
             // validate what was typed in it.
             Modal.Run(() => AddUser(new AddNewUser(AddNewUser.FType.AddUser), id, "User " + id));
+            SaveMeter(meterId, way, mac);
+            return PublicFunction.dr_Now_UserProfile["UserNo"].ToString();
+        }
+
+        /// <summary>Saves the meter and connection into the current user's profile, as the settings screen does.</summary>
+        public static void SaveMeter(string meterId, PublicFunction.DB_ConWayShow way, string mac = "000000000000")
+        {
             var profile = new DataTable();
             profile.Columns.Add("Name");
             profile.Columns.Add("Value");
@@ -85,7 +92,14 @@ namespace Teldalor.Tests
             profile.Rows.Add("ConWay", (int)way);
             profile.Rows.Add("MeterBLEMAC", "'" + mac + "'");
             PublicFunction.SaveUserProfile(profile);
-            return PublicFunction.dr_Now_UserProfile["UserNo"].ToString();
+        }
+
+        /// <summary>Chooses a user in the main window's selector, as a click on it does.</summary>
+        public static void Choose(string userNo)
+        {
+            var combo = (ComboBox)Modal.Field(MainForm.Default, "cb_User");
+            combo.SelectedIndex = combo.Items.Cast<DataRowView>().ToList().FindIndex(r => r["UserNo"].ToString() == userNo);
+            Modal.Click(MainForm.Default, "cb_User_SelectionChangeCommitted");
         }
 
         /// <summary>Stores readings for a user as a download would: (days ago, time, kind, v1, v2, v3, meal slot).</summary>

@@ -12,6 +12,17 @@ namespace Teldalor.Tests
         static DataRow Find(string id) =>
             PublicFunction.getUserProfile_ALL().Rows.Cast<DataRow>().FirstOrDefault(r => r["UserID"].ToString() == id);
 
+        /// <summary>Ticks the user in DeleteUser and presses Delete.</summary>
+        static void Delete(string userNo) =>
+            Modal.Run(() => new DeleteUser().ShowDialog(), f =>
+            {
+                var grid = (DataGridView)Modal.Field(f, "gvUserID");
+                int row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells["UserNO"].Value.ToString() == userNo).Index;
+                Modal.Click(f, "gvUserID_CellContentClick", new DataGridViewCellEventArgs(0, row));
+                Modal.Click(f, "PB_Delete_Click");
+                f.Close();
+            });
+
         [Fact]
         public void Adding_a_user_stores_the_profile_and_makes_it_current()
         {
@@ -50,18 +61,40 @@ namespace Teldalor.Tests
             reading["UserNo"] = dropNo;
             Assert.True(PublicFunction.DB.Insert2DB(reading));
 
-            Modal.Run(() => new DeleteUser().ShowDialog(), f =>
-            {
-                var grid = (DataGridView)Modal.Field(f, "gvUserID");
-                int row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells["UserID"].Value.ToString() == "D2").Index;
-                Modal.Click(f, "gvUserID_CellContentClick", new DataGridViewCellEventArgs(0, row));
-                Modal.Click(f, "PB_Delete_Click");
-                f.Close();
-            });
+            Delete(dropNo);
 
             Assert.Null(Find("D2"));
             Assert.Empty(PublicFunction.DB.findData_MResult("where UserNo = " + dropNo).Rows);
             Assert.Equal("D1", PublicFunction.dr_Now_UserProfile["UserID"].ToString());
+        }
+
+        [Fact]
+        public void A_saved_meter_is_shown_after_switching_away_and_back()
+        {
+            string saved = App.NewUserWithMeter("TD4238", PublicFunction.DB_ConWayShow.Cable);
+            string other = App.NewUserWithMeter("TD4238", PublicFunction.DB_ConWayShow.Cable);
+            App.Open<SoftwareSet>(9);
+            App.Choose(saved);
+            App.SaveMeter("TD1261", PublicFunction.DB_ConWayShow.BLE);
+            App.Choose(other);
+            App.Choose(saved);
+
+            Assert.Equal(PublicFunction.getMeterNo("TD1261"), PublicFunction.dr_Now_UserProfile["MeterNo"].ToString());
+            var meter = App.Find<UC_Meter>(App.Find<SoftwareSet>(MainForm.Default));
+            Assert.Equal("TD-1261", meter.Controls.Find("CB_Meter", true)[0].Text);
+        }
+
+        [Fact]
+        public void Deleting_the_current_user_closes_the_open_screen()
+        {
+            string gone = App.NewUserWithMeter("TD1261", PublicFunction.DB_ConWayShow.Cable);
+            App.Open<SoftwareSet>(9);
+
+            Delete(gone);
+
+            Assert.NotEqual(gone, PublicFunction.dr_Now_UserProfile["UserNo"].ToString());
+            Assert.Null(App.Find<SoftwareSet>(MainForm.Default));
+            Assert.Equal(0, MainForm.Default.P_Panel);
         }
     }
 }

@@ -195,15 +195,21 @@ namespace Teldalor
                 default:
                     return;
             }
+            closePanel();
+            P_Content.Controls.Add(panel);
+            // A screen scaled smaller than designed still fills the panel.
+            panel.MinimumSize = P_Content.MinimumSize;
+            P_Panel = n;
+        }
+
+        //關閉內容區的畫面 (P_Panel 0: 沒有開啟的畫面)
+        private void closePanel()
+        {
             foreach (Control old in P_Content.Controls)
             {
                 old.Dispose();
             }
             P_Content.Controls.Clear();
-            P_Content.Controls.Add(panel);
-            // A screen scaled smaller than designed still fills the panel.
-            panel.MinimumSize = P_Content.MinimumSize;
-            P_Panel = n;
         }
 
         //重新載入使用者清單, 保留目前使用者(已刪除時改選第一位)
@@ -229,12 +235,17 @@ namespace Teldalor
                 {
                     OpenPanel(P_Panel);
                 }
+                else
+                {
+                    closePanel();
+                }
             }
         }
 
         private void cb_User_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            PublicFunction.dr_Now_UserProfile = ((DataRowView)cb_User.SelectedItem).Row;
+            //重新讀取, 取得儲存後的設定
+            PublicFunction.dr_Now_UserProfile = PublicFunction.DB.getUserProfile(cb_User.SelectedValue.ToString());
             if (P_Panel != 0)
             {
                 OpenPanel(P_Panel);
