@@ -19,6 +19,8 @@ namespace Teldalor.Tests
             var screen = App.Open<UC_MeterSet>(8);
             ((TabControl)screen.Controls.Find("tabControl1", true)[0]).SelectedIndex = tab;
             var step12 = (UC_Step12)((TabControl)screen.Controls.Find("tabControl1", true)[0]).TabPages[tab].Controls[0];
+            Control next = step12.Controls.Find("PB_Next", true)[0];
+            Assert.True(next.Right <= step12.Width && next.Bottom <= step12.Height, "Next lies outside the step page");
             Assert.Equal(new[] { MainForm.Default.rm.GetString("Msg_ComOK") }, Modal.Messages_Of(() => Modal.Click(step12, "PB_Next_Click")));
             return screen;
         }
@@ -64,23 +66,20 @@ namespace Teldalor.Tests
             Meters.Attach("bg4238.txt");
             string userNo = App.NewUserWithMeter("TD4238", PublicFunction.DB_ConWayShow.Cable);
             var page = App.Find<UC_TargetSetting>(OpenTab(2));
-            foreach (DataGridViewRow row in Grid(page).Rows)
-            {
-                row.Cells[1].Value = "60";
-                row.Cells[2].Value = row.Index == 0 ? "150" : "90";
-            }
+            Grid(page).Rows[0].Cells[1].Value = "82";
+            Grid(page).Rows[0].Cells[2].Value = "168";
             Assert.Empty(Modal.Messages_Of(() => Modal.Click(page, "PB_Next_Click")));
 
             Assert.Equal(MainForm.Default.rm.GetString("TarRngToM_SaveOK"), Message(page));
-            Assert.Equal(new[] { 60, 90 }, Meters.Now.Target(0));
-            Assert.Equal(("60", "150"), (PublicFunction.dr_Now_UserProfile["TargetBG_L"].ToString(), PublicFunction.dr_Now_UserProfile["TargetBG_U"].ToString()));
+            Assert.Equal(new[] { 82, 168 }, Meters.Now.Target(0));
 
             var link = new PCLinkLib_Connect();
             string port = "";
             Assert.True(link.Connect2Meter("000000000000", "TD4238", PublicFunction.DB_ConWayShow.Cable, ref port));
             DataTable dt = null;
             Modal.Messages_Of(() => link.DownLoad_And_ReadTarget(1, 1, ref dt));
-            Assert.Equal("90", PublicFunction.DB.getUserProfile(userNo)["TargetBG_U"].ToString());
+            DataRow profile = PublicFunction.DB.getUserProfile(userNo);
+            Assert.Equal(("82", "168", "0"), (profile["TargetBG_L"].ToString(), profile["TargetBG_U"].ToString(), profile["TargetKetone_U"].ToString()));
         }
 
         [Fact]

@@ -15,7 +15,8 @@ CREATE TABLE SoftwareSetting (
     Default_LactateUnit INTEGER, Default_HbUnit INTEGER, Default_HCTUnit INTEGER, Default_BPUnit INTEGER,
     Default_IRTUnit INTEGER, Default_HeightUnit INTEGER, Default_WeightUnit INTEGER
 );
-INSERT INTO SoftwareSetting VALUES (111, 127, 1, 1, 55, 3,
+-- MPShow: the analytes shown, those the meters in MeterInfo measure (glucose alone).
+INSERT INTO SoftwareSetting VALUES (111, 1, 1, 1, 55, 3,
     3, 2, 3, 5, 2, 10, 16, 96, 384, 1536, 6144,
     1, 2, 1, 1, 2, 8, 16, 32, 256, 512, 2048);
 

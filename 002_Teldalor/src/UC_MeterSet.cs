@@ -71,6 +71,14 @@ namespace Teldalor
             TabPage1.Text = MainForm.Default.rm.GetString("MeterSet_ClearData");
             TabPage2.Text = MainForm.Default.rm.GetString("MeterSet_SetTime");
             TabPage3.Text = MainForm.Default.rm.GetString("TargetRangeTitle");
+            // The step pages scale with their own font, which may need more room than the tabs
+            // give: the screen grows until every control of a step page fits.
+            System.Drawing.Rectangle used = System.Drawing.Rectangle.Empty;
+            foreach (Control c in Tab1_uc_Step12.Controls[0].Controls)
+            {
+                used = System.Drawing.Rectangle.Union(used, c.Bounds);
+            }
+            Size += new System.Drawing.Size(Math.Max(0, used.Right + 8 - TabPage1.ClientSize.Width), Math.Max(0, used.Bottom + 8 - TabPage1.ClientSize.Height));
         }
 
         /// <summary>
