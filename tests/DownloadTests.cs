@@ -48,7 +48,7 @@ namespace Teldalor.Tests
             DataTable saved = App.Readings(userNo);
             Assert.Equal(8, saved.Rows.Count);
             DataRow paired = saved.Rows[4];
-            Assert.Equal(("07:30", "112", "1", "0", "118"), (paired["MTime"].ToString(), paired["PValue1"].ToString(), paired["PMeterSlotType"].ToString(), paired["SMPType"].ToString(), paired["SValue1"].ToString()));
+            Assert.Equal(("07:30", "112", "1", "6", "44"), (paired["MTime"].ToString(), paired["PValue1"].ToString(), paired["PMeterSlotType"].ToString(), paired["SMPType"].ToString(), paired["SValue1"].ToString()));
             Assert.Equal(PublicFunction.getMeterNo("TD4238"), paired["MeterNo"].ToString());
             Assert.Equal(DateTime.Now.ToString("yyyy/MM/dd"), paired["SaveDTime"].ToString().Substring(0, 10));
             Assert.Equal(MainForm.Default.rm.GetString("SSaved"), State(screen, 0));

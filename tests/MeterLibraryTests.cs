@@ -27,7 +27,7 @@ namespace Teldalor.Tests
             Assert.Equal(new DateTime(2026, 12, 1, 7, 45, 0), newest.MeasureDateTime);
             Assert.Equal((98, BloodParameter1.Pre_Meal), (newest.Value, newest.BloodPara1));
             var second = (BloodGlucose)bg.GetRecord(5, MeterUserNo.Default);
-            Assert.Equal((118, BloodParameter1.Second, BloodParameter2.Glucose), (second.Value, second.BloodPara1, second.BloodPara2));
+            Assert.Equal((44, BloodParameter1.Second, BloodParameter2.HCT), (second.Value, second.BloodPara1, second.BloodPara2));
             Assert.Equal(MeasuredStatus.Hi, ((BloodGlucose)bg.GetRecord(8, MeterUserNo.Default)).MeasuredStatus);
 
             AbstractMeter bp = Find("bp3128.txt");

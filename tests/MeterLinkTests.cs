@@ -35,7 +35,7 @@ namespace Teldalor.Tests
             Assert.Equal(new[] { "1", "5", "4", "2", "1", "0", "1", "2" }, dt.Rows.Cast<DataRow>().Select(r => r["PMeterSlotType"].ToString()));
             DataRow paired = dt.Rows[4];
             Assert.Equal(("2026/11/30", "07:30", "112"), (paired["MDate"].ToString(), paired["MTime"].ToString(), paired["PValue1"].ToString()));
-            Assert.Equal(("0", "118"), (paired["SMPType"].ToString(), paired["SValue1"].ToString()));
+            Assert.Equal(("6", "44"), (paired["SMPType"].ToString(), paired["SValue1"].ToString()));
             Assert.Equal("2", dt.Rows[7]["PMeasuredStatus"].ToString());
             Assert.Equal(("90", "180"), (PublicFunction.dr_Now_UserProfile["TargetBG_PC_L"].ToString(), PublicFunction.dr_Now_UserProfile["TargetBG_PC_U"].ToString()));
         }

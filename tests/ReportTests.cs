@@ -21,6 +21,11 @@ namespace Teldalor.Tests
                 header = (DataTable)Modal.Field(f, "header");
                 data = (DataSet)Modal.Field(f, "data");
                 Assert.NotNull(((ReportViewerForm)f).Page);
+                var scroll = f.Controls.OfType<Panel>().Single();
+                var page = (PictureBox)Modal.Field(f, "picture");
+                Assert.True(f.ClientRectangle.Contains(scroll.Bounds), "the page area overruns the window");
+                scroll.AutoScrollPosition = new System.Drawing.Point(0, page.Height);
+                Assert.InRange(page.Bottom, 0, scroll.ClientSize.Height);
                 f.Close();
             });
             return (header.Rows[0], data);
