@@ -34,6 +34,15 @@ namespace Teldalor.Tests
                 Assert.Equal((2, 2, "1"), (settings.GlucoseUnit, settings.DateFormat, settings.SConWay));
                 Assert.Equal("MM/dd/yyyy", MainForm.sDateFormat);
                 Assert.Equal("6.2 mmol/L", PublicFunction.MP_Value("1", "0", "112", PublicFunction.ParasType.BG));
+
+                // Reopened, each drop-down shows its stored item's name; opening one and choosing nothing keeps it.
+                screen = App.Open<SoftwareSet>(9);
+                var personal = Grid(screen, "DGV_personal");
+                Assert.Equal(("MM/dd/yyyy", " mmol/L"), (personal.Rows[3].Cells[1].FormattedValue, Grid(screen, "dataGridView1").Rows[0].Cells[1].FormattedValue));
+                personal.CurrentCell = personal.Rows[3].Cells[1];
+                personal.EndEdit();
+                Save(screen);
+                Assert.Equal("2", PublicFunction.DB.getUserProfile(userNo)["Date_Format"].ToString());
             }
             finally
             {

@@ -27,6 +27,9 @@ namespace Teldalor
             // The preview stays blank unless the date format row is built and its stored value is
             // found.
             label1.Text = "";
+            DGV_personal.CellFormatting += ShowItemName;
+            dataGridView1.CellFormatting += ShowItemName;
+            dataGridView1.EditingControlShowing += OpenOnStoredItem;
             reload_UCMeter();
             getComboData();
             setToolTip();
@@ -457,6 +460,32 @@ namespace Teldalor
             return value;
         }
 
+        /// <summary>A drop-down cell shows the name (DisplayMember) of its stored value.</summary>
+        private void ShowItemName(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            DataGridViewComboBoxCell combo = ((DataGridView)sender)[e.ColumnIndex, e.RowIndex] as DataGridViewComboBoxCell;
+            DataTable items = combo == null ? null : combo.DataSource as DataTable;
+            if (items == null || e.Value == null) return;
+            foreach (DataRow dr in items.Rows)
+            {
+                if (dr[combo.ValueMember].ToString() == e.Value.ToString())
+                {
+                    e.Value = dr[combo.DisplayMember].ToString();
+                    e.FormattingApplied = true;
+                }
+            }
+        }
+
+        /// <summary>An opened drop-down starts on the cell's stored item, which stays if nothing is chosen.</summary>
+        private void OpenOnStoredItem(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            ComboBox comboBox = e.Control as ComboBox;
+            if (comboBox != null)
+            {
+                comboBox.SelectedValue = CellValue(((DataGridView)sender).CurrentCell);
+            }
+        }
+
         private string findNowUnit(int p)
         {
             string sResult = "-1";
@@ -627,6 +656,7 @@ namespace Teldalor
             // always detached first. This keeps it from being attached twice.
             ComboBox comboBox = e.Control as ComboBox;
             comboBox.SelectedIndexChanged -= new EventHandler(this.LastColumnComboSelectionChanged);
+            OpenOnStoredItem(sender, e);
             // Row 3, column 1 is the date format cell. The live preview is attached only there.
             if (DGV_personal.CurrentCell.RowIndex == 3 && DGV_personal.CurrentCell.ColumnIndex == 1)
             {
