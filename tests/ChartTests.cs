@@ -39,13 +39,24 @@ namespace Teldalor.Tests
         {
             var settings = global::My.Settings.Default;
             settings.SBPUnit = 64;
+            MainForm.sDateFormat = "dd/MM/yyyy";
             try
             {
                 var screen = OpenWithReadings();
                 PointF[][] byDay = Points(screen);
                 Assert.Equal(new[] { 16f, 18f }, byDay[0].Select(p => p.Y).OrderBy(y => y));
                 Assert.Equal(new[] { 70f, 74f }, byDay[2].Select(p => p.Y).OrderBy(y => y));
-                Assert.IsType<PressureLinearTrend>(App.Find<ChartBase>(screen));
+                DateTime from = App.Find<BPDataCondition>(screen).DTP_BGFrom.Value.Date;
+                Func<int, float, float> at = (daysAgo, hour) => (float)(DateTime.Today.AddDays(-daysAgo) - from).TotalDays + hour / 24f;
+                Assert.Equal(new[] { at(3, 20.5f), at(1, 8) }, byDay[0].Select(p => p.X).OrderBy(x => x));
+                var chart = Assert.IsType<PressureLinearTrend>(App.Find<ChartBase>(screen));
+                // Date gridlines stand at the start of a day; the legend stands right of every reading.
+                Assert.All(chart.Gridlines(), x => Assert.Equal(Math.Floor(x), x));
+                using (Graphics g = chart.CreateGraphics())
+                {
+                    PointF legend;
+                    Assert.True(chart.Layout(g, out legend).Right < legend.X, "the legend overlaps the plot");
+                }
 
                 Group(screen, 1);
                 Assert.IsType<PressureLinearTrendByTime>(App.Find<ChartBase>(screen));
@@ -58,6 +69,7 @@ namespace Teldalor.Tests
             }
             finally
             {
+                MainForm.sDateFormat = "yyyy/MM/dd";
                 settings.SBPUnit = 32;
             }
         }

@@ -91,6 +91,7 @@ namespace PCLinkMSChart
         private float titleSize = 8.25f;
         private float legendX = -1, legendY = -1;
         private string average;
+        private readonly Font font = new Font(FontFamily.GenericSansSerif, 8f);
         protected string[] hiLoNames = new string[0];
         protected XAxis axis = XAxis.Date;
         protected DateTime from = DateTime.Today, to = DateTime.Today;
@@ -152,10 +153,10 @@ namespace PCLinkMSChart
             if (Parent != null) Size = new Size(Parent.ClientSize.Width - 2 * Left, Parent.ClientSize.Height - 2 * Top);
         }
 
-        /// <summary>Where a reading's date and time fall on the x axis.</summary>
+        /// <summary>Where a reading's date and time (in the chart's date and time formats) fall on the x axis.</summary>
         protected float Place(string mDate, string mTime)
         {
-            DateTime d = DateTime.ParseExact(mDate + " " + mTime, "yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture);
+            DateTime d = DateTime.ParseExact(mDate + " " + mTime, dateFormat + " " + timeFormat, CultureInfo.InvariantCulture);
             float day = (float)d.TimeOfDay.TotalHours / 24f;
             switch (axis)
             {
@@ -224,14 +225,35 @@ namespace PCLinkMSChart
             max += pad;
         }
 
+        /// <summary>
+        /// The plot area and the legend's top-left corner (setLegend, or the chart's right edge
+        /// less the legend's width). The plot ends left of the legend, so no reading lies under it.
+        /// </summary>
+        internal RectangleF Layout(Graphics g, out PointF legend)
+        {
+            bool hasRight = series.Any(s => s.Right);
+            float width = series.Select(s => g.MeasureString(s.Name, font).Width + 18).DefaultIfEmpty(0).Max();
+            legend = new PointF(legendX >= 0 ? Width * legendX / 100 : Width - width - 4, legendY >= 0 ? Height * legendY / 100 : 24);
+            return new RectangleF(60, 20, Math.Min(Width - (hasRight ? 120 : 75), legend.X - (hasRight ? 45 : 10) - 60), Height - 70);
+        }
+
+        /// <summary>The x of each gridline: by date, at the start of a day, a whole number of days apart.</summary>
+        internal IEnumerable<float> Gridlines()
+        {
+            float xMin, xMax;
+            XRange(out xMin, out xMax);
+            float step = axis == XAxis.Time ? 3 : axis == XAxis.Week ? 1 : (float)Math.Ceiling(xMax / 7);
+            for (float x = xMin; x <= xMax; x += step) yield return x;
+        }
+
         private void Render(Graphics g)
         {
             g.SmoothingMode = SmoothingMode.AntiAlias;
             g.Clear(colors.Back);
             bool hasRight = series.Any(s => s.Right);
-            Font font = new Font(FontFamily.GenericSansSerif, 8f);
             Font titleFont = new Font(FontFamily.GenericSansSerif, titleSize, FontStyle.Bold);
-            RectangleF plot = new RectangleF(60, 20, Width - (hasRight ? 120 : 75), Height - 70);
+            PointF legend;
+            RectangleF plot = Layout(g, out legend);
             float xMin, xMax, yMin, yMax, y2Min, y2Max;
             XRange(out xMin, out xMax);
             YRange(series.Where(s => !s.Right).SelectMany(s => s.Points.Select(p => p.Y))
@@ -246,12 +268,10 @@ namespace PCLinkMSChart
             // Grid and axis labels.
             using (Pen grid = new Pen(colors.Grid))
             {
-                int xSteps = axis == XAxis.Time ? 8 : axis == XAxis.Week ? 7 : (int)Math.Min(xMax, 7);
-                for (int i = 0; i <= xSteps; i++)
+                foreach (float x in Gridlines())
                 {
-                    float x = xMin + (xMax - xMin) * i / xSteps;
                     g.DrawLine(grid, px(x), plot.Top, px(x), plot.Bottom);
-                    if (i < xSteps || axis == XAxis.Time)
+                    if (x < xMax || axis == XAxis.Time)
                     {
                         float at = axis == XAxis.Week ? x + 0.5f : x;
                         string label = XLabel(x);
@@ -287,7 +307,7 @@ namespace PCLinkMSChart
             }
 
             // Readings, averages and the legend.
-            float lx = legendX >= 0 ? Width * legendX / 100 : plot.Right - 130, ly = legendY >= 0 ? Height * legendY / 100 : plot.Top + 4;
+            float lx = legend.X, ly = legend.Y;
             for (int i = 0; i < series.Count; i++)
             {
                 Series s = series[i];
