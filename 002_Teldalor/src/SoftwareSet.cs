@@ -438,42 +438,38 @@ namespace Teldalor
         }
 
         /// <summary>
-        /// Returns the chosen unit value for the row tagged with measure type p, or "-1" if there
-        /// is no such row.
-        /// </summary>
-        /// <summary>
         /// The ValueMember value of a drop-down cell. Some WinForms implementations (Mono's)
         /// leave the display text in the cell after an edit, so it is looked up again.
         /// </summary>
         private static string CellValue(DataGridViewCell cell)
         {
             DataGridViewComboBoxCell combo = cell as DataGridViewComboBoxCell;
-            DataTable items = combo == null ? null : combo.DataSource as DataTable;
-            string value = cell.Value.ToString();
-            if (items != null)
-            {
-                foreach (DataRow dr in items.Rows)
-                {
-                    if (dr[combo.DisplayMember].ToString() == value) return dr[combo.ValueMember].ToString();
-                }
-            }
-            return value;
+            DataRow item = combo == null ? null : ComboItem(combo, combo.DisplayMember, cell.Value);
+            return item == null ? cell.Value.ToString() : item[combo.ValueMember].ToString();
         }
 
         /// <summary>A drop-down cell shows the name (DisplayMember) of its stored value.</summary>
         private void ShowItemName(object sender, DataGridViewCellFormattingEventArgs e)
         {
             DataGridViewComboBoxCell combo = ((DataGridView)sender)[e.ColumnIndex, e.RowIndex] as DataGridViewComboBoxCell;
-            DataTable items = combo == null ? null : combo.DataSource as DataTable;
-            if (items == null || e.Value == null) return;
+            DataRow item = combo == null ? null : ComboItem(combo, combo.ValueMember, e.Value);
+            if (item != null)
+            {
+                e.Value = item[combo.DisplayMember].ToString();
+                e.FormattingApplied = true;
+            }
+        }
+
+        /// <summary>The item of a drop-down cell whose column member holds the text, or null.</summary>
+        private static DataRow ComboItem(DataGridViewComboBoxCell combo, string member, object text)
+        {
+            DataTable items = combo.DataSource as DataTable;
+            if (items == null || text == null) return null;
             foreach (DataRow dr in items.Rows)
             {
-                if (dr[combo.ValueMember].ToString() == e.Value.ToString())
-                {
-                    e.Value = dr[combo.DisplayMember].ToString();
-                    e.FormattingApplied = true;
-                }
+                if (dr[member].ToString() == text.ToString()) return dr;
             }
+            return null;
         }
 
         /// <summary>An opened drop-down starts on the cell's stored item, which stays if nothing is chosen.</summary>
@@ -486,6 +482,10 @@ namespace Teldalor
             }
         }
 
+        /// <summary>
+        /// Returns the chosen unit value for the row tagged with measure type p, or "-1" if there
+        /// is no such row.
+        /// </summary>
         private string findNowUnit(int p)
         {
             string sResult = "-1";
