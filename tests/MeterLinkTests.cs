@@ -53,6 +53,30 @@ namespace Teldalor.Tests
         }
 
         [Fact]
+        public void A_BLE_link_connects_again_after_a_disconnect_and_pads_a_short_reply()
+        {
+            Meters.Attach("bp3128.txt");
+            var ble = new TeldaLor.BLE_PcLink.Connection.BLEConnection();
+            Assert.True(ble.ConnectMeter("C0FFEE003128"));
+            ble.DisconnectMeter();
+            Assert.True(ble.ConnectMeter("C0FFEE003128"));
+            ble.Send(new byte[] { 0x51, 0x24, 0, 0, 0, 0, 0xA3, 0x18 });
+            byte[] reply = ble.Receive(12);
+            ble.DisconnectMeter();
+            Assert.Equal((0x51, 0xA5, 0, 0), (reply[0], reply[6], reply[8], reply[11]));
+        }
+
+        [Fact]
+        public void A_BLE_scan_whose_enumeration_fails_ends_in_a_timeout()
+        {
+            Environment.SetEnvironmentVariable("TELDALOR_METER", "no-such-meter.txt");
+            var ble = new TeldaLor.BLE_PcLink.Connection.BLEConnection { TimeoutForFindDevices = 300 };
+            var scan = System.Threading.Tasks.Task.Run(() => ble.Find_BLE_Devices());
+            var error = Assert.Throws<AggregateException>(() => scan.Wait(5000));
+            Assert.IsType<TimeoutException>(error.InnerException);
+        }
+
+        [Fact]
         public void No_meter_attached_fails_to_connect_by_cable_and_by_BLE()
         {
             Meters.Detach();

@@ -68,15 +68,17 @@ namespace TeldaLor.BLE_PcLink.Connection
             try
             {
                 //-- find BLE meter.
+                // Lowered before the scan starts, so the loop can only see the flag set by this
+                // scan; the timeout also ends a scan that never sets it.
+                find_flag = false;
                 Task.Run(() => getDeviceList(true));
                 DateTime dt_start = DateTime.Now;
                 while (true)
                 {
-                    // The scan task lowers find_flag before it starts, so the loop can only see
-                    // the flag set by this scan; the timeout is not checked while the flag is
-                    // still false.
                     if (find_flag == false)
                     {
+                        if ((DateTime.Now - dt_start).TotalMilliseconds > timeoutForFindDevices)
+                            throw new System.TimeoutException("timeout happen / process time(millisec) : " + (DateTime.Now - dt_start).TotalMilliseconds);
                         System.Threading.Thread.Sleep(1);
                         continue;
                     }
@@ -223,20 +225,25 @@ namespace TeldaLor.BLE_PcLink.Connection
 
             try
             {
-                if (MeterService != null)
-                {
-                    MeterService.Dispose();
-                    MeterService = null;
-                }
-                // Notifications are turned off on the device before the handler is removed, so no
-                // more data is pushed after disconnect.
-                if (formatCharacteristic != null)
-                {
-                    await formatCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(0);
-                    formatCharacteristic.ValueChanged -= RXCharacteristic_ValueChanged;
-                }
+                // The fields are cleared at once, so the next connect opens its own service and
+                // characteristic even while this one is still being closed.
+                GattDeviceService service = MeterService;
+                GattCharacteristic characteristic = formatCharacteristic;
+                MeterService = null;
                 checkSele = string.Empty;
                 formatCharacteristic = null;
+                // Notifications are turned off on the device before the handler is removed, so no
+                // more data is pushed after disconnect, and both before the service that owns the
+                // characteristic is closed.
+                if (characteristic != null)
+                {
+                    await characteristic.WriteClientCharacteristicConfigurationDescriptorAsync(0);
+                    characteristic.ValueChanged -= RXCharacteristic_ValueChanged;
+                }
+                if (service != null)
+                {
+                    service.Dispose();
+                }
 
             }
             catch (Exception ex)
@@ -328,7 +335,7 @@ namespace TeldaLor.BLE_PcLink.Connection
                             // A packet longer than the target array throws; a shorter packet
                             // leaves the remaining bytes of rxCmd as zero.
                             if (rxCmd.Length >= bs.teldalor.Data.Length)
-                                Array.Copy(bs.teldalor.Data, rxCmd, rxCmd.Length);
+                                Array.Copy(bs.teldalor.Data, rxCmd, bs.teldalor.Data.Length);
                             else
                                 throw new ReceiveDataLengthException();
 
@@ -597,8 +604,8 @@ namespace TeldaLor.BLE_PcLink.Connection
 
                 GattCommunicationStatus status = await formatCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(
                                    GattClientCharacteristicConfigurationDescriptorValue.Notify);
-                // Only Unreachable is treated as failure; any other status counts as success.
-                if (status == GattCommunicationStatus.Unreachable)
+                // Any status other than Success means notifications are not on.
+                if (status != GattCommunicationStatus.Success)
                 {
                     bs.CMD = BLE_Result.Connect_BLE_FAIL_Set_notifications;
                     lock (ble_struct2DLL_Lock)

@@ -41,17 +41,20 @@ namespace TeldaLor.BLE_PcLink.Connection
         {
             bool isAdd = false;
             // Keeps each address once, so repeated signal updates from one meter do not grow the
-            // list.
-            for (int i = 0; i < lonLine.Count; i++)
+            // list. Updates arrive on a worker thread, so the list is locked.
+            lock (lonLine)
             {
-                if (lonLine[i] == sMAC)
+                for (int i = 0; i < lonLine.Count; i++)
                 {
-                    isAdd = true;
+                    if (lonLine[i] == sMAC)
+                    {
+                        isAdd = true;
+                    }
                 }
-            }
-            if(isAdd==false)
-            {
-                lonLine.Add(sMAC);
+                if(isAdd==false)
+                {
+                    lonLine.Add(sMAC);
+                }
             }
         }
 
@@ -67,12 +70,18 @@ namespace TeldaLor.BLE_PcLink.Connection
 
         public bool Check_BLE_Device_is_Open(string MAC)
         {
-            lonLine.Clear();
+            lock (lonLine)
+            {
+                lonLine.Clear();
+            }
             // Clearing first means only devices reporting during this wait count; a meter that
             // stays silent for the whole iWaitReplyMS is reported as not open.
             Thread.Sleep(iWaitReplyMS);
-            for (int i = 0; i < lonLine.Count; i++)
-            { if (lonLine[i].ToUpper() == MAC.ToUpper()) return true; }
+            lock (lonLine)
+            {
+                for (int i = 0; i < lonLine.Count; i++)
+                { if (lonLine[i].ToUpper() == MAC.ToUpper()) return true; }
+            }
             return false;
         }
     }
