@@ -90,7 +90,7 @@ namespace Teldalor.Tests
             profile.Rows.Add("UserNo", PublicFunction.dr_Now_UserProfile["UserNo"]);
             profile.Rows.Add("MeterNo", PublicFunction.getMeterNo(meterId));
             profile.Rows.Add("ConWay", (int)way);
-            profile.Rows.Add("MeterBLEMAC", "'" + mac + "'");
+            profile.Rows.Add("MeterBLEMAC", mac);
             PublicFunction.SaveUserProfile(profile);
         }
 

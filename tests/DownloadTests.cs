@@ -78,6 +78,22 @@ namespace Teldalor.Tests
         }
 
         [Fact]
+        public void Choosing_cable_while_a_BLE_scan_runs_leaves_no_BLE_device_listed()
+        {
+            Meters.Attach("bp3128.txt");
+            App.NewUserWithMeter("TD3128", PublicFunction.DB_ConWayShow.BLE, "C0FFEE003128");
+            UC_Meter meter;
+            // The scan waits for the connection until the cable is chosen.
+            lock (MainForm.BLE_win)
+            {
+                meter = App.Find<UC_Meter>(App.Open<UC_DownLoad>(1));
+                meter.cb_Conway.SelectedValue = (int)PublicFunction.DB_ConWayShow.Cable;
+            }
+            App.Until(() => false, 1500);
+            Assert.Empty(((DataTable)meter.cb_comport.DataSource).Rows);
+        }
+
+        [Fact]
         public void An_empty_count_is_refused_and_no_meter_gives_a_link_error()
         {
             Meters.Attach("bg4238.txt");

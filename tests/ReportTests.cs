@@ -59,6 +59,15 @@ namespace Teldalor.Tests
         }
 
         [Fact]
+        public void A_thermometer_chart_point_names_its_second_reading_and_unit()
+        {
+            string userNo = App.NewUserWithMeter("TD1261", PublicFunction.DB_ConWayShow.Cable);
+            App.Store(userNo, (1, "07:00", 2, 366, 220, 0, 0));
+            var point = new Record2CarolChart().setSource2IRT(App.Readings(userNo)).retList[0];
+            Assert.Equal((MainForm.Default.rm.GetString("Site_0"), PublicFunction.getUnitString(global::My.Settings.Default.SThermoUnit)), (point.sShowSName, point.sShowSUnit));
+        }
+
+        [Fact]
         public void An_empty_date_range_gives_zero_counts()
         {
             string userNo = App.NewUserWithMeter("TD1261", PublicFunction.DB_ConWayShow.Cable);

@@ -145,12 +145,6 @@ namespace Teldalor
             TT_AddUser.SetToolTip(PB_Cancel, rm.GetString("Button_Cancel"));
         }
 
-        //SQL 文字常值
-        private static string Quote(string s)
-        {
-            return "'" + s.Replace("'", "''") + "'";
-        }
-
         private void PB_Save_Click(object sender, EventArgs e)
         {
             // UserID keys the database queries, so neither it nor the name may be empty.
@@ -163,10 +157,10 @@ namespace Teldalor
             DataTable dt = new DataTable();
             dt.Columns.Add("Name", typeof(string));
             dt.Columns.Add("Value", typeof(string));
-            dt.Rows.Add("UserID", Quote(tb_UserID.Text.Trim()));
-            dt.Rows.Add("UserName", Quote(tb_UserName.Text.Trim()));
-            dt.Rows.Add("Birthday", Quote(PublicFunction.DateTime2String_Date(dtp_Birthday.Value)));
-            dt.Rows.Add("Gender", Quote(cb_Gender.SelectedIndex.ToString()));
+            dt.Rows.Add("UserID", tb_UserID.Text.Trim());
+            dt.Rows.Add("UserName", tb_UserName.Text.Trim());
+            dt.Rows.Add("Birthday", PublicFunction.DateTime2String_Date(dtp_Birthday.Value));
+            dt.Rows.Add("Gender", cb_Gender.SelectedIndex.ToString());
             dt.Rows.Add("Height", nud_Height.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             dt.Rows.Add("Weight", nud_Weight.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             dt.Rows.Add("LanguageNo", s.SLang.ToString());

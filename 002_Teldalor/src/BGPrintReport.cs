@@ -815,6 +815,7 @@ namespace Teldalor
 
             顯示報表.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             顯示報表.ShowDialog();
+            顯示報表.Dispose();
 
             // Focus returns to the button after the modal preview closes.
             this.PB_OK.Focus();

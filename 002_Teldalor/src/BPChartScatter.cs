@@ -168,8 +168,9 @@ namespace Teldalor
             // The legend position is only used by the time of day layout.
             PublicFunction.Legend_Convert_BP (ref fLegend_left, ref fLegend_top);
 
-            // Disposes nothing; the previous chart control is only removed from the panel before
+            // The previous chart control is disposed, which also removes it from the panel, before
             // the new one is added.
+            for (int i = panel1.Controls.Count - 1; i >= 0; i--) panel1.Controls[i].Dispose();
             panel1.Controls.Clear();
             // An index outside the three layouts adds no chart, leaving panel1 empty.
             switch (BpDataCondition1.BpChartGroupComboBox1.ComboBox1.SelectedIndex)

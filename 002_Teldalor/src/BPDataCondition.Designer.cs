@@ -352,6 +352,7 @@ namespace Teldalor
             
             this.CB_DataRange.DropDownWidth = PublicFunction.getComboboxDropDownWidth(data, this.CB_DataRange, g, this.CB_DataRange.DisplayMember);
             this.CB_TimeRange.DropDownWidth = PublicFunction.getComboboxDropDownWidth(dt2, this.CB_TimeRange, g, this.CB_TimeRange.DisplayMember);
+            g.Dispose();
         }
 
 		private void CB_DataRange_SelectionChangeCommitted(object sender, EventArgs e)

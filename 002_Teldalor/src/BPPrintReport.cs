@@ -276,8 +276,9 @@ namespace Teldalor
 
                 return Chart_data;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return null;
             }
         }
@@ -798,6 +799,7 @@ namespace Teldalor
 
             dg.StartPosition = FormStartPosition.CenterParent;
             dg.ShowDialog();
+            dg.Dispose();
 
 
             PB_OK.Focus();

@@ -30,7 +30,7 @@ namespace Teldalor
             {
                 try
                 {
-                    connStr = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + OleDbExpressDbName + ";Persist Security Info=True;Jet OLEDB:Database Password=DB_PASSWORD";
+                    connStr = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + OleDbExpressDbName + ";Persist Security Info=False;Jet OLEDB:Database Password=DB_PASSWORD";
                     conn = new OleDbConnection(connStr);
                     defaultinstinct = conn;
                     iInstinct++;
@@ -81,14 +81,16 @@ namespace Teldalor
                 {
                     conn.Open();
                 }
-                OleDbCommand cmd = new OleDbCommand(SQL, conn);
-                if (parameters != null)
+                using (OleDbCommand cmd = new OleDbCommand(SQL, conn))
                 {
-                    cmd.Parameters.Clear();
-                    foreach (OleDbParameter pary in parameters)
-                        cmd.Parameters.AddWithValue(pary.ParameterName, pary.Value);
+                    if (parameters != null)
+                    {
+                        cmd.Parameters.Clear();
+                        foreach (OleDbParameter pary in parameters)
+                            cmd.Parameters.AddWithValue(pary.ParameterName, pary.Value);
+                    }
+                    return cmd.ExecuteNonQuery();
                 }
-                return cmd.ExecuteNonQuery();
             }
             catch (Exception x)
             {
@@ -141,11 +143,14 @@ namespace Teldalor
                 {
                     conn.Open();
                 }
-                OleDbCommand cmd = new OleDbCommand(SQL, conn);
-                // When the query yields no row, ExecuteScalar returns null and ToString throws, so
-                // the method returns null after the message box.
-                result = cmd.ExecuteScalar().ToString();
-                return result;
+                using (OleDbCommand cmd = new OleDbCommand(SQL, conn))
+                {
+                    // When the query yields no row, ExecuteScalar returns null and so does this
+                    // method, with no message box.
+                    object value = cmd.ExecuteScalar();
+                    result = value == null ? null : value.ToString();
+                    return result;
+                }
             }
             catch (Exception x)
             {

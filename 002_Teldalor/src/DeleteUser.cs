@@ -116,6 +116,7 @@ namespace Teldalor
             }
             // Every reload clears all selections, both in the grid and in myCheck. A row that
             // fails is reported and the remaining rows still run.
+            myCheck.Clear();
             foreach (DataGridViewRow nRow in gvUserID.Rows)
             {
                 try
@@ -219,6 +220,7 @@ namespace Teldalor
             {
                 AddNewUser MyForm = new AddNewUser(AddNewUser.FType.InitialApp);
                 MyForm.ShowDialog();
+                MyForm.Dispose();
                 Close();
             }
         }

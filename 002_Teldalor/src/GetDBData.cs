@@ -65,9 +65,10 @@ namespace Teldalor
         private DataTable Connect2DB(string sCMD, params SQLiteParameter[] sParams)
         {
             DataTable DT = new DataTable();
+            SQLiteConnection conn = null;
             try
             {
-                SQLiteConnection conn = OpenConn(DB_Path);
+                conn = OpenConn(DB_Path);
                 SQLiteDataAdapter DA = new SQLiteDataAdapter(sCMD, conn);
                 DA.SelectCommand.Parameters.AddRange(sParams);
                 DataSet ds = new DataSet();
@@ -83,6 +84,10 @@ namespace Teldalor
             catch (Exception)
             {
                 DT = null;
+                if (conn != null)
+                {
+                    conn.Close();
+                }
             }
             return DT;
         }
@@ -342,6 +347,7 @@ namespace Teldalor
             bool ret = false;
             string UserNo = "";
             string sCMD = "Update UserProfile set ";
+            List<SQLiteParameter> sParams = new List<SQLiteParameter>();
             for(int i=0;i<DT.Rows.Count;i++)
             {
                 DataRow dr = DT.Rows[i];
@@ -351,15 +357,17 @@ namespace Teldalor
                     continue;
                 }
                 sCMD = sCMD + dr["Name"].ToString() + " = ";
-                sCMD = sCMD + dr["Value"].ToString();
+                sCMD = sCMD + "@Value" + i;
+                sParams.Add(new SQLiteParameter("@Value" + i, dr["Value"].ToString()));
                 if(i!=DT.Rows.Count-1)
                 {
                     sCMD = sCMD + ",";
                 }
                 
             }
-            sCMD = sCMD + " where UserNo = "+UserNo;
-            ret = Execute2DB(sCMD);
+            sCMD = sCMD + " where UserNo = @UserNo";
+            sParams.Add(new SQLiteParameter("@UserNo", UserNo));
+            ret = Execute2DB(sCMD, sParams.ToArray());
 
             return ret;
         }
@@ -391,12 +399,14 @@ namespace Teldalor
             string sCMD = "Insert into UserProfile ";
             string sColumn = "(";
             string sValue = "values(";
+            List<SQLiteParameter> sParams = new List<SQLiteParameter>();
             for (int i = 0; i < DT.Rows.Count; i++)
             {
                 DataRow dr = DT.Rows[i];
                 
                 sColumn = sColumn + dr["Name"].ToString();
-                sValue = sValue + dr["Value"].ToString();
+                sValue = sValue + "@Value" + i;
+                sParams.Add(new SQLiteParameter("@Value" + i, dr["Value"].ToString()));
                 if (i == DT.Rows.Count - 1)
                 {
                     sColumn = sColumn + ")";
@@ -410,7 +420,7 @@ namespace Teldalor
 
             }
             sCMD = sCMD + sColumn + sValue;
-            ret = Execute2DB(sCMD);
+            ret = Execute2DB(sCMD, sParams.ToArray());
 
             return ret;
         }

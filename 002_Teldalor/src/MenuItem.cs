@@ -80,10 +80,9 @@ namespace Teldalor
 		}
 
 		/// <summary>
-		/// The default is a string, not an enum value, so the designer may not treat BGDataList as
-		/// the default.
+		/// The default is the type a new item starts with, DownLoadData.
 		/// </summary>
-		[DefaultValue("MenuItemType.BGDataList")]
+		[DefaultValue(MenuItemType.DownLoadData)]
 		[Category("資料")]
 		public MenuItemType MenuItem_Renamed
 		{
@@ -159,7 +158,14 @@ namespace Teldalor
 			float num2 = sizeF.Height;
 			num2 = Height / 2 - num2 / 2f;
 			graphics.DrawString(LabelStr, font, brush2, 0f, num2);
+			graphics.Dispose();
+			graphicsPath.Dispose();
+			brush.Dispose();
+			brush2.Dispose();
+			font.Dispose();
+			Image image = Panel1.BackgroundImage;
 			Panel1.BackgroundImage = bitmap;
+			if (image != null) image.Dispose();
 			Panel1.Refresh();
 			Panel1.BringToFront();
 		}
@@ -174,6 +180,7 @@ namespace Teldalor
 			{
 				Panel1 = new Panel();
 			}
+			if (Panel1.BackgroundImage != null) Panel1.BackgroundImage.Dispose();
 			Panel1.BackgroundImage = null;
 			Bitmap bitmap = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
 			Graphics graphics = Graphics.FromImage(bitmap);
@@ -186,6 +193,9 @@ namespace Teldalor
 			float num = sizeF.Height;
 			num = Height / 2 - num / 2f;
 			graphics.DrawString(LabelStr, font, brush, 0f, num);
+			graphics.Dispose();
+			brush.Dispose();
+			font.Dispose();
 			Panel1.BackgroundImage = bitmap;
 			Panel1.Refresh();
 			Panel1.BringToFront();

@@ -2587,8 +2587,8 @@ namespace Teldalor
         }
 
         /// <summary>
-        /// Returns 1 when every write succeeded, 0 when any write failed or nothing was written,
-        /// and 2 when the meter does not support target ranges.
+        /// Returns 1 when every write succeeded, 0 when the meter cannot be reached, any write
+        /// failed or nothing was written, and 2 when the meter does not support target ranges.
         /// </summary>
         internal int setTaregt(DataTable DT)
         {
@@ -2601,6 +2601,8 @@ namespace Teldalor
                 if (!bSuccessful)
                 {
                     System.Windows.Forms.MessageBox.Show(MainForm.Default.rm.GetString("Msg_ComError"), MainForm.APP_Title);
+                    disConnect();
+                    return 0;
                 }
                 else if (this.bIsCable == Connectby.cable || this.bIsCable == Connectby.V2_3)
                 {

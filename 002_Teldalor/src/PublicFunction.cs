@@ -59,7 +59,7 @@ namespace Teldalor
             return DB.delUserProfile(userNo);
         }
 
-        //更新目前使用者的設定 (Name/Value 為欄位與 SQL 常值), 並重新讀取 dr_Now_UserProfile
+        //更新目前使用者的設定 (Name/Value 為欄位與其值), 並重新讀取 dr_Now_UserProfile
         public static bool SaveUserProfile(DataTable nameValue)
         {
             if (nameValue == null || !DB.EditUserProfile(nameValue))
@@ -414,7 +414,7 @@ namespace Teldalor
             dt.Rows.Add("MeterNo", info.sMeter_AutoNo);
             dt.Rows.Add("ConWay", ((int)info.ConWay).ToString());
             dt.Rows.Add("MeterComPort", info.iCOM_Port.ToString());
-            dt.Rows.Add("MeterBLEMAC", "'" + (info.BLE_MAC_ComPort ?? "").Replace("'", "''") + "'");
+            dt.Rows.Add("MeterBLEMAC", info.BLE_MAC_ComPort ?? "");
             if (info.bMultiUser)
             {
                 dt.Rows.Add("MeterUserNo", info.iMeterUserNo.ToString());

@@ -189,9 +189,11 @@ namespace Teldalor
                     if ((Convert.ToInt16(dr["SMeasuredStatus"]) == 0) || (Convert.ToInt16(dr["SMeasuredStatus"]) == 2) || (Convert.ToInt16(dr["SMeasuredStatus"]) == 1))
                     {
                         stIR.iSStatus = Convert.ToInt16(dr["SMeasuredStatus"]);
-                        // Here the rounding uses SMPType, unlike the primary value.
-                        stIR.SValue = PublicFunction.ThermoValueTransfer(Convert.ToSingle(dr["SValue1"]), PublicFunction.getMeterRound(dr["MeterNo"].ToString(), (PublicFunction.ParasType)Convert.ToInt16(dr["SMPType"].ToString())));
+                        // The rounding uses the parameter type, as for the primary value.
+                        stIR.SValue = PublicFunction.ThermoValueTransfer(Convert.ToSingle(dr["SValue1"]), PublicFunction.getMeterRound(dr["MeterNo"].ToString(), (PublicFunction.ParasType)Convert.ToInt16(dr["PParasType"].ToString())));
                         strSRange = PublicFunction.getUnitString(global::My.Settings.Default.SThermoUnit);
+                        stIR.sShowSName = PublicFunction.getParasTypeName(PublicFunction.MeterType.THERMO, Convert.ToInt16(dr["SMPType"]));
+                        stIR.sShowSUnit = strSRange;
                     }
                     else
                     {

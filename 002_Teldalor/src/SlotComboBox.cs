@@ -84,6 +84,7 @@ namespace Teldalor
             // longest entry.
             var g = CreateGraphics();
             ComboBox1.DropDownWidth = PublicFunction.getComboboxDropDownWidth(dt, ComboBox1, g);
+            g.Dispose();
         }
 
         public enum ComboBoxType

@@ -52,7 +52,7 @@ namespace Teldalor
                 DataTable data_temp = PublicFunction.getSoftwareSettingSupportUnit((GetDBData.MeasureType)Convert.ToInt32(tmpDR["Value"].ToString()));
                 if (data_temp.Rows.Count == 0)
                 {
-                    break;
+                    continue;
                 }
 
                 for (int i = 0; i < data_temp.Rows.Count; i++)
@@ -122,6 +122,7 @@ namespace Teldalor
                 dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells[0].Style.Padding = new Padding(5, 0, 0, 0);
                 RowHeight = RowHeight + dataGridView1.Rows[dataGridView1.Rows.Count - 1].Height;
             }
+            graphics.Dispose();
             // The grid is sized to fit its rows exactly. For example, a 25-pixel header plus three
             // 24-pixel rows plus a 2-pixel border gives 99.
             dataGridView1.Height = dataGridView1.ColumnHeadersHeight + RowHeight + 2;
@@ -240,6 +241,7 @@ namespace Teldalor
                     }
                 }
             }
+            graphics.Dispose();
 
             dataGridView1.Columns.Clear();
             dataGridView1.DataSource = null;

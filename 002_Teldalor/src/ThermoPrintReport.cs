@@ -555,6 +555,7 @@ namespace  Teldalor
             IRT_RVF.LoadData();
             IRT_RVF.StartPosition = FormStartPosition.CenterParent;
             IRT_RVF.ShowDialog();
+            IRT_RVF.Dispose();
             // Focus goes back to the button after the dialog closes.
             this.PB_OK.Focus();  //將輸出完畢後的Focus Out
 

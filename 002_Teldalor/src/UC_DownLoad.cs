@@ -89,7 +89,6 @@ namespace Teldalor
                     PB_Next.Image = global::My.Resources.Resources.Button_Next_Enter;
                     break;
                 case 3:
-                    break;
                 case 4:
                     PB_Next.Image = global::My.Resources.Resources.Button_Down_Enter;
                     break;
@@ -217,7 +216,8 @@ namespace Teldalor
 
                         System.Windows.Forms.MessageBox.Show(MainForm.Default.rm.GetString("Msg_ComOK"), MainForm.APP_Title);
                         // A new step-3 control is made on each successful test. Step 1 has already
-                        // removed the previous one from panel1.
+                        // removed the previous one from panel1; it is disposed here.
+                        if (download_step3 != null) download_step3.Dispose();
                         download_step3 = new UC_Download_Step3();
                         panel1.Controls.Remove(Tab1_uc_Step12);
                         panel1.Controls.Add(download_step3);

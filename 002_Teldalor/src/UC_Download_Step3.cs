@@ -53,6 +53,7 @@ namespace Teldalor
             Graphics g = this.CreateGraphics();
             // Widens the drop-down so the localised "All" text fits.
             CBox1.DropDownWidth = PublicFunction.getComboboxDropDownWidth_1(this.CBox1, g);
+            g.Dispose();
         }
         /// <summary>
         /// Gives 0 for blank or unparsable text, which the caller rejects. "All" maps to 2000, and

@@ -20,6 +20,7 @@ namespace Teldalor
         internal event returnEvent_BLE rtEvent_CONNECT_BLE;
 
         bool bIsSetDataSource_Conway = false;
+        int iConwayRun = 0;
         private bool bMultiUser;
         private bool ShowPicture, ShowUserNo;
         DataTable DT_MeterInfo;
@@ -180,6 +181,7 @@ namespace Teldalor
             Graphics g = this.CreateGraphics();
             cb_Conway.DropDownWidth = PublicFunction.getComboboxDropDownWidth(dt, cb_Conway, g);
             CB_Meter.DropDownWidth = PublicFunction.getComboboxDropDownWidth_1(this.CB_Meter, g);
+            g.Dispose();
             
             PB_MeterPicture.BackgroundImageLayout = ImageLayout.Stretch;
 
@@ -199,12 +201,13 @@ namespace Teldalor
 
         /// <summary>
         /// async void: the BLE branch awaits the device scan, so the rest of this method runs
-        /// later. A second conway change during the scan starts another run, and both runs rebuild
-        /// cb_comport.
+        /// later. A second conway change during the scan starts another run; only the newest run
+        /// rebuilds cb_comport.
         /// </summary>
         async private void cb_Conway_select_Event()
         {
             if (this.cb_Conway.SelectedValue == null) return;
+            int iRun = ++iConwayRun;
             
             lb_NoComMsg.Visible = false;
 
@@ -262,6 +265,11 @@ namespace Teldalor
                     showComPort(true);
 
                     List_BP = await MainForm.getBLE_Device();
+                    if (iRun != iConwayRun)
+                    {
+                        g.Dispose();
+                        return;
+                    }
 
                     for (int i = 0; i < List_BP.Count; i++)
                     {
@@ -297,6 +305,7 @@ namespace Teldalor
             this.cb_comport.ValueMember = "Value";
             this.cb_comport.SelectedValueChanged += new System.EventHandler(this.cb_comport_SelectedIndexChanged);
             this.cb_comport.DropDownWidth = PublicFunction.getComboboxDropDownWidth(dt2, this.cb_comport, g);
+            g.Dispose();
 
             if (!b_ShowComGroup)
             {
@@ -306,7 +315,11 @@ namespace Teldalor
             {
                 this.lb_NoComMsg.Visible = false;
                 this.cb_comport.Visible = true;
+                object shown = this.cb_comport.SelectedValue;
                 this.cb_comport.SelectedValue = calibratePort;
+                // A new selection has already raised the connect event through
+                // cb_comport_SelectedIndexChanged.
+                if (!Equals(shown, this.cb_comport.SelectedValue)) return;
             }
 
             PublicFunction.DB_ConWayShow DCWS = (PublicFunction.DB_ConWayShow)Convert.ToInt32(this.cb_Conway.SelectedValue.ToString());
@@ -445,6 +458,7 @@ namespace Teldalor
 
                 Graphics g = this.CreateGraphics();
                 this.cb_UserNo.DropDownWidth = PublicFunction.getComboboxDropDownWidth(dt, this.cb_UserNo, g);
+                g.Dispose();
             }
             else
             {
@@ -454,6 +468,7 @@ namespace Teldalor
 
 
 
+            if (PB_MeterPicture.Image != null) PB_MeterPicture.Image.Dispose();
             try
             {
                 // The image path is relative to the working directory and is built from the meter
@@ -503,9 +518,8 @@ namespace Teldalor
             // and the array being filled in the same order.
             dtParam.Rows.Add("MeterNo", tmp[CB_Meter.SelectedIndex]);
 
-            // The value is wrapped in single quotes, like MeterBLEMAC, while MeterNo and ConWay
-            // are not. The user number is the index plus 1, since the rows start at 1.
-            if (bMultiUser) dtParam.Rows.Add("MeterUserNo", "'" + (cb_UserNo.SelectedIndex + 1).ToString() + "'");
+            // The user number is the index plus 1, since the rows start at 1.
+            if (bMultiUser) dtParam.Rows.Add("MeterUserNo", (cb_UserNo.SelectedIndex + 1).ToString());
 
             dtParam.Rows.Add("ConWay", cb_Conway.SelectedValue.ToString());
             if(cb_Conway.SelectedValue.ToString()== ((int)PublicFunction.DB_ConWayShow.Cable).ToString())
@@ -514,10 +528,10 @@ namespace Teldalor
 
                 // A wired connection stores port 0 and an all-zero MAC placeholder.
                 // cb_comport_SelectedIndexChanged rejects that same placeholder as no device.
-                dtParam.Rows.Add("MeterBLEMAC", "'000000000000'");
+                dtParam.Rows.Add("MeterBLEMAC", "000000000000");
             }
             else
-                dtParam.Rows.Add("MeterBLEMAC", "'"+this.cb_comport.SelectedValue + "'");
+                dtParam.Rows.Add("MeterBLEMAC", Convert.ToString(this.cb_comport.SelectedValue));
 
 
             return dtParam;

@@ -107,6 +107,7 @@ namespace Teldalor
             {
                 System.Drawing.Drawing2D.LinearGradientBrush myBrush = new System.Drawing.Drawing2D.LinearGradientBrush(e.ClipRectangle, System.Drawing.Color.White, System.Drawing.Color.SteelBlue, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
                 e.Graphics.FillRectangle(myBrush, e.ClipRectangle);
+                myBrush.Dispose();
             }
 
         }

@@ -32,14 +32,14 @@ namespace My_AutoUpdate_TEST
         public int AutoUpdate(string sRemotePath , string sProductName)
         {
             myWebClient = new WebClient();
-            sRemotePath.ToLower();
+            sRemotePath = sRemotePath.ToLower();
             sRemotePath = sRemotePath.Replace("http://", "");
             sRemoteUri = "http://" + sRemotePath + "/" + sProductName + "/";
 
             try
             {
                 HT.Clear();
-                myWebClient.DownloadFile(this.sRemoteUri + this.sfile, this.sfile);
+                myWebClient.DownloadFile(this.sRemoteUri + this.sfile, System.Windows.Forms.Application.StartupPath + "/" + this.sfile);
                 this.doc_Update.Load(System.Windows.Forms.Application.StartupPath + "/" + this.sfile);
                 foreach (XmlNode HN in doc_Update.DocumentElement.ChildNodes)
                 {
@@ -89,15 +89,16 @@ namespace My_AutoUpdate_TEST
                 //檔名更改為 Teldalor_AutoUpdate_EXE.exe_201102151600 檔案永遠下載一份新的 然後該檔案刪除不會佔位置
                 string FileOldName = "";
                 FileOldName = "Teldalor_AutoUpdate_EXE.exe_" + System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
-                FileOldName = FileOldName + System.DateTime.Now.Hour.ToString() + System.DateTime.Now.Minute.ToString() + System.DateTime.Now.Second.ToString();
+                FileOldName = Application.StartupPath + @"\" + FileOldName + System.DateTime.Now.Hour.ToString() + System.DateTime.Now.Minute.ToString() + System.DateTime.Now.Second.ToString();
                 try
                 {
                     File.Move(Application.StartupPath + @"\Teldalor_AutoUpdate_EXE.exe", FileOldName);
-                    myWebClient.DownloadFile(this.sRemoteUri + @"\Teldalor_AutoUpdate_EXE.exe", "Teldalor_AutoUpdate_EXE.exe");
+                    myWebClient.DownloadFile(this.sRemoteUri + @"\Teldalor_AutoUpdate_EXE.exe", Application.StartupPath + @"\Teldalor_AutoUpdate_EXE.exe");
                 }
                 catch (Exception e)
                 {
-                    File.Move(FileOldName, Application.StartupPath + @"\Teldalor_AutoUpdate_EXE.exe");
+                    if (File.Exists(FileOldName))
+                        File.Move(FileOldName, Application.StartupPath + @"\Teldalor_AutoUpdate_EXE.exe");
                     System.Windows.Forms.MessageBox.Show("AutoUpdate 程式下載失敗");
                     return false;
                 }
@@ -107,7 +108,7 @@ namespace My_AutoUpdate_TEST
             {
                 try
                 {
-                    myWebClient.DownloadFile(this.sRemoteUri + @"\Teldalor_AutoUpdate_EXE.exe", "Teldalor_AutoUpdate_EXE.exe");
+                    myWebClient.DownloadFile(this.sRemoteUri + @"\Teldalor_AutoUpdate_EXE.exe", Application.StartupPath + @"\Teldalor_AutoUpdate_EXE.exe");
                 }
                 catch (Exception e)
                 {
