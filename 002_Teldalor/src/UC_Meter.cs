@@ -213,7 +213,6 @@ namespace Teldalor
 
             // 增加COM Port
             string calibratePort = "";
-            Graphics g = this.CreateGraphics();
             // The handler is detached while cb_comport is cleared and rebound, so the intermediate
             // selection changes do not fire connect events with a stale or empty value. It is
             // attached again after binding, at line 273.
@@ -265,11 +264,7 @@ namespace Teldalor
                     showComPort(true);
 
                     List_BP = await MainForm.getBLE_Device();
-                    if (iRun != iConwayRun)
-                    {
-                        g.Dispose();
-                        return;
-                    }
+                    if (iRun != iConwayRun) return;
 
                     for (int i = 0; i < List_BP.Count; i++)
                     {
@@ -304,6 +299,7 @@ namespace Teldalor
             this.cb_comport.DisplayMember = "Display";
             this.cb_comport.ValueMember = "Value";
             this.cb_comport.SelectedValueChanged += new System.EventHandler(this.cb_comport_SelectedIndexChanged);
+            Graphics g = this.CreateGraphics();
             this.cb_comport.DropDownWidth = PublicFunction.getComboboxDropDownWidth(dt2, this.cb_comport, g);
             g.Dispose();
 

@@ -291,6 +291,7 @@ namespace PCLinkMSChart
             g.DrawString(xTitle, titleFont, Brushes.Black, plot.Left + plot.Width / 2 - g.MeasureString(xTitle, titleFont).Width / 2, plot.Bottom + 22);
             g.DrawString(yTitle, titleFont, Brushes.Black, 2, 2);
             if (hasRight) g.DrawString(y2Title, titleFont, Brushes.Black, Width - g.MeasureString(y2Title, titleFont).Width - 2, 2);
+            titleFont.Dispose();
 
             // Target bands under the readings.
             foreach (var b in bands)
