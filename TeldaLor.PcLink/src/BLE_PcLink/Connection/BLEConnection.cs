@@ -55,27 +55,26 @@ namespace TeldaLor.BLE_PcLink.Connection
         };
 
 
-        private bool find_flag = false;
-        private bool find_flag2 = false;
-        public System.Collections.Generic.List<BLE_devices> Find_BLE_Devices()
+        private bool find_done = false;
+        private bool rescan_done = false;
+        public List<BLE_devices> Find_BLE_Devices()
         {
             lock (ble_struct2DLL_Lock)
             {
                 ble_struct2DLL.Clear();
             }
             List<BLE_devices> dL = new List<BLE_devices>();
-            dL.Clear();
             try
             {
                 //-- find BLE meter.
                 // Lowered before the scan starts, so the loop can only see the flag set by this
                 // scan; the timeout also ends a scan that never sets it.
-                find_flag = false;
+                find_done = false;
                 Task.Run(() => getDeviceList(true));
                 DateTime dt_start = DateTime.Now;
                 while (true)
                 {
-                    if (find_flag == false)
+                    if (find_done == false)
                     {
                         if ((DateTime.Now - dt_start).TotalMilliseconds > timeoutForFindDevices)
                             throw new System.TimeoutException("timeout happen / process time(millisec) : " + (DateTime.Now - dt_start).TotalMilliseconds);
@@ -89,7 +88,7 @@ namespace TeldaLor.BLE_PcLink.Connection
                         if (ble_struct2DLL.Count > 0)
                         {
                             BLE_struct bs = ble_struct2DLL[0];
-                            if (bs.CMD == (BLE_Result.Get_BLE_DEVICES_LIST))
+                            if (bs.CMD == BLE_Result.Get_BLE_DEVICES_LIST)
                             {
                                 // An empty MAC is the marker for "no device found" and is not
                                 // added to the result list.
@@ -104,7 +103,7 @@ namespace TeldaLor.BLE_PcLink.Connection
 
                             ble_struct2DLL.RemoveAt(0);
                             // The list is returned once every posted entry has been read; the scan
-                            // posts all its entries before setting find_flag, so nothing is left
+                            // posts all its entries before setting find_done, so nothing is left
                             // behind.
                             if (ble_struct2DLL.Count <= 0)
                                 return dL;
@@ -159,26 +158,26 @@ namespace TeldaLor.BLE_PcLink.Connection
                         {
                             BLE_struct bs = ble_struct2DLL[0];
                             ble_struct2DLL.RemoveAt(0);
-                            if (bs.CMD == (BLE_Result.Connect_BLE_OK))
+                            if (bs.CMD == BLE_Result.Connect_BLE_OK)
                             {
                                 // The receive threads are started only after a successful connect;
                                 // DisconnectMeter stops both of them by clearing bRun.
-                                tRowData = new Thread(new ParameterizedThreadStart(Data_Check));
-                                tRowData.IsBackground = true;
+                                tRawData = new Thread(new ParameterizedThreadStart(Data_Check));
+                                tRawData.IsBackground = true;
                                 tAnalyzing_data = new Thread(new ParameterizedThreadStart(Analyzing_data));
                                 tAnalyzing_data.IsBackground = true;
                                 bRun = true;
-                                tRowData.Start();
+                                tRawData.Start();
                                 tAnalyzing_data.Start();
                                 isConnect = true;
                                 return true;
                             }
-                            else if (bs.CMD == (BLE_Result.Connect_BLE_FAIL_Device_miss) || bs.CMD == (BLE_Result.Connect_BLE_FAIL_Set_notifications) || bs.CMD == (BLE_Result.Connect_BLE_FAIL))
+                            else if (bs.CMD == BLE_Result.Connect_BLE_FAIL_Device_miss || bs.CMD == BLE_Result.Connect_BLE_FAIL_Set_notifications || bs.CMD == BLE_Result.Connect_BLE_FAIL)
                             {
                                 DisconnectMeter();
                                 return false;
                             }
-                            else if (bs.CMD == (BLE_Result.Connect_BLE_Exception))
+                            else if (bs.CMD == BLE_Result.Connect_BLE_Exception)
                             {
                                 // An exception inside ConnectBLE is thrown here as a
                                 // TimeoutException, and the catch below disconnects before
@@ -218,7 +217,7 @@ namespace TeldaLor.BLE_PcLink.Connection
 
         private Guid Teldalor_device_UUID = new Guid("00001523-1212-efde-1523-785feabcd123");
         private Guid Teldalor_bus_UUID = new Guid("00001524-1212-efde-1523-785feabcd123");
-        GattCharacteristic formatCharacteristic = null;
+        GattCharacteristic busCharacteristic = null;
 
         private async Task disconnectBLE()
         {
@@ -228,10 +227,10 @@ namespace TeldaLor.BLE_PcLink.Connection
                 // The fields are cleared at once, so the next connect opens its own service and
                 // characteristic even while this one is still being closed.
                 GattDeviceService service = MeterService;
-                GattCharacteristic characteristic = formatCharacteristic;
+                GattCharacteristic characteristic = busCharacteristic;
                 MeterService = null;
-                checkSele = string.Empty;
-                formatCharacteristic = null;
+                selectedMAC = string.Empty;
+                busCharacteristic = null;
                 // Notifications are turned off on the device before the handler is removed, so no
                 // more data is pushed after disconnect, and both before the service that owns the
                 // characteristic is closed.
@@ -261,9 +260,9 @@ namespace TeldaLor.BLE_PcLink.Connection
             {
                 // Raw bytes still buffered from before are dropped so the reply to this command is
                 // not mixed with earlier data.
-                lock (lock1)
+                lock (rawDataLock)
                 {
-                    qrowData.Clear();
+                    qRawData.Clear();
                 }
                 Task.Run(() => SendCMD(txCmd));
                 // The loop waits without sleeping and has no timeout, so it spins until SendCMD
@@ -277,19 +276,19 @@ namespace TeldaLor.BLE_PcLink.Connection
                             BLE_struct bs = ble_struct2DLL[0];
                             ble_struct2DLL.RemoveAt(0);
 
-                            if (bs.CMD == (BLE_Result.Send_teldalorBus_OK))
+                            if (bs.CMD == BLE_Result.Send_teldalorBus_OK)
                             {
                                 return;
                             }
-                            else if (bs.CMD == (BLE_Result.Send_teldalorBus_FAIL))
+                            else if (bs.CMD == BLE_Result.Send_teldalorBus_FAIL)
                             {
                                 throw new Exception("call Send(...) method fail");
                             }
-                            else if (bs.CMD == (BLE_Result.Send_teldalorBus_Exception))
+                            else if (bs.CMD == BLE_Result.Send_teldalorBus_Exception)
                             {
                                 throw new Exception("call Send(...) method fail");
                             }
-                            else if (bs.CMD == (BLE_Result.Send_teldalorBus_Null))
+                            else if (bs.CMD == BLE_Result.Send_teldalorBus_Null)
                                 throw new Exception("call Send(...) method Exception.");
                             else if (bs.CMD == BLE_Result.Connect_BLE_FAIL || bs.CMD == BLE_Result.Connect_BLE_FAIL_Device_miss || bs.CMD == BLE_Result.Connect_BLE_FAIL_Set_notifications || bs.CMD == BLE_Result.Connect_BLE_Exception)
                                 throw new Exception("call Send(...) method Exception!");
@@ -321,16 +320,16 @@ namespace TeldaLor.BLE_PcLink.Connection
                         BLE_struct bs = ble_struct2DLL_Teldalor[0];
                         ble_struct2DLL_Teldalor.RemoveAt(0);
 
-                        if (bs.CMD == (BLE_Result.Receive_teldalorBus))
+                        if (bs.CMD == BLE_Result.Receive_teldalorBus)
                         {
                             // A reply starting 0x51 0xF2 gets its length from byte 3 plus 6, so a
                             // value of 10 there gives a 16-byte result and rxCmdLength is not
                             // used.
-                            if (bs.teldalor.Data[0] == 0x51 && bs.teldalor.Data[1] == 0xF2)
+                            if (bs.teldalor.Data[0] == Pack_Head && bs.teldalor.Data[1] == 0xF2)
                             {
                                 // When the packet does not start 0x51 0xF2, the caller's
                                 // rxCmdLength sets the size of the result.
-                                rxCmd = new byte[Convert.ToInt32(bs.teldalor.Data[3] + 6)];
+                                rxCmd = new byte[bs.teldalor.Data[3] + 6];
                             }
                             // A packet longer than the target array throws; a shorter packet
                             // leaves the remaining bytes of rxCmd as zero.
@@ -366,20 +365,20 @@ namespace TeldaLor.BLE_PcLink.Connection
 
         bool bRun = false;
 
-        Thread tRowData = null;
-        object lock1 = new object();
-        Queue<byte[]> qrowData = new Queue<byte[]>();
+        Thread tRawData = null;
+        object rawDataLock = new object();
+        Queue<byte[]> qRawData = new Queue<byte[]>();
 
         Thread tAnalyzing_data = null;
-        object lock2 = new object();
+        object packetLock = new object();
         List<byte[]> qrcvdata = new List<byte[]>();
 
         private async Task getDeviceList(bool bFind)
         {
             if (bFind)
-                find_flag = false;
+                find_done = false;
             else
-                find_flag2 = false;
+                rescan_done = false;
 
 
             // Lists every device that exposes the meter service UUID; Device_List is filled again
@@ -405,7 +404,7 @@ namespace TeldaLor.BLE_PcLink.Connection
                 for (int j = 0; j < serviceInfoCollection.Count; j++)
                 {
                     BLE_struct bs = new BLE_struct();
-                    bs.CMD = (BLE_Result.Get_BLE_DEVICES_LIST);
+                    bs.CMD = BLE_Result.Get_BLE_DEVICES_LIST;
                     bs.device.deviceName = serviceInfoCollection[j].Name;
                     bs.device.UID = serviceInfoCollection[j].Id;
                     // ToUpper is used so the MAC can be compared with the caller's value without
@@ -419,12 +418,12 @@ namespace TeldaLor.BLE_PcLink.Connection
                 }
             }
             if (bFind)
-                find_flag = true;
+                find_done = true;
             else
-                find_flag2 = true;
+                rescan_done = true;
         }
 
-        string checkSele = string.Empty;
+        string selectedMAC = string.Empty;
         private List<BLE_devices> Device_List = new List<BLE_devices>();
         static object ble_struct2DLL_Lock = new object();
         private List<BLE_struct> ble_struct2DLL = new List<BLE_struct>();
@@ -497,15 +496,15 @@ namespace TeldaLor.BLE_PcLink.Connection
             {
                 // Switching to a different meter drops the current link and its notification
                 // handler before a new one is set up.
-                if (checkSele != string.Empty && checkSele != MAC)
+                if (selectedMAC != string.Empty && selectedMAC != MAC)
                 {
                     DisconnectMeter();
-                    if (formatCharacteristic != null)
+                    if (busCharacteristic != null)
                     {
-                        await formatCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(0);
-                        formatCharacteristic.ValueChanged -= RXCharacteristic_ValueChanged;
+                        await busCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(0);
+                        busCharacteristic.ValueChanged -= RXCharacteristic_ValueChanged;
                     }
-                    formatCharacteristic = null;
+                    busCharacteristic = null;
                 }
 
                 //== 搜尋 與 PC連接的 Device ID
@@ -528,13 +527,13 @@ namespace TeldaLor.BLE_PcLink.Connection
                         conn_FLAG = ConnectBLE_FLAG.none;
                         // Lowered before the scan starts, so the wait below cannot take the flag
                         // left raised by an earlier scan.
-                        find_flag2 = false;
+                        rescan_done = false;
                         Task.Run(() => getDeviceList(false));
 
                         DateTime dt_start = DateTime.Now;
                         while (true)
                         {
-                            if (find_flag2 == false)
+                            if (rescan_done == false)
                             {
                                 System.Threading.Thread.Sleep(1);
                                 if ((DateTime.Now - dt_start).TotalMilliseconds > timeoutForFindDevices)
@@ -595,14 +594,14 @@ namespace TeldaLor.BLE_PcLink.Connection
 
                 // The characteristic handler is attached only once per selected meter, so
                 // reconnecting does not add a second ValueChanged handler.
-                if (formatCharacteristic == null)
+                if (busCharacteristic == null)
                 {
-                    formatCharacteristic = MeterService.GetCharacteristics(Teldalor_bus_UUID)[0];
-                    formatCharacteristic.ValueChanged += RXCharacteristic_ValueChanged;
-                    checkSele = MAC;
+                    busCharacteristic = MeterService.GetCharacteristics(Teldalor_bus_UUID)[0];
+                    busCharacteristic.ValueChanged += RXCharacteristic_ValueChanged;
+                    selectedMAC = MAC;
                 }
 
-                GattCommunicationStatus status = await formatCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(
+                GattCommunicationStatus status = await busCharacteristic.WriteClientCharacteristicConfigurationDescriptorAsync(
                                    GattClientCharacteristicConfigurationDescriptorValue.Notify);
                 // Any status other than Success means notifications are not on.
                 if (status != GattCommunicationStatus.Success)
@@ -626,7 +625,7 @@ namespace TeldaLor.BLE_PcLink.Connection
             catch (Exception ex)
             {
                 bs.CMD = BLE_Result.Connect_BLE_Exception;
-                formatCharacteristic = null;
+                busCharacteristic = null;
                 lock (ble_struct2DLL_Lock)
                 {
                     ble_struct2DLL.Add(bs);
@@ -642,7 +641,7 @@ namespace TeldaLor.BLE_PcLink.Connection
             {
                 // If there is no characteristic, the Null result is posted at once, so Send does
                 // not wait on a write that never happens.
-                if (formatCharacteristic == null)
+                if (busCharacteristic == null)
                 {
                     bs.CMD = BLE_Result.Send_teldalorBus_Null;
                     lock (ble_struct2DLL_Lock)
@@ -654,8 +653,7 @@ namespace TeldaLor.BLE_PcLink.Connection
                 System.Console.WriteLine("發送資料 " + BitConverter.ToString(bData));
                 var writer = new DataWriter();
                 writer.WriteBytes(bData);
-                GattCommunicationStatus status = GattCommunicationStatus.Unreachable;
-                status = await formatCharacteristic.WriteValueAsync(writer.DetachBuffer());
+                GattCommunicationStatus status = await busCharacteristic.WriteValueAsync(writer.DetachBuffer());
                 if (status == GattCommunicationStatus.Success)
                 {
                     bs.CMD = BLE_Result.Send_teldalorBus_OK;
@@ -700,20 +698,20 @@ namespace TeldaLor.BLE_PcLink.Connection
                 {
                 }
 
-                lock (lock1)
+                lock (rawDataLock)
                 {
-                    num = qrowData.Count;
+                    num = qRawData.Count;
                 }
 
                 if (num > 0)
                 {
                     bDo = true;
-                    lock (lock1)
+                    lock (rawDataLock)
                     {
                         // The count is checked again under the lock because the queue may have
                         // been cleared since it was last read.
-                        if (qrowData.Count > 0)
-                            cutData(qrowData.Dequeue());
+                        if (qRawData.Count > 0)
+                            cutData(qRawData.Dequeue());
                     }
                 }
                 else
@@ -721,7 +719,7 @@ namespace TeldaLor.BLE_PcLink.Connection
             }
             // Bytes still in the raw queue are dropped when the thread stops, so the next
             // connection starts with an empty queue.
-            qrowData.Clear();
+            qRawData.Clear();
         }
         private bool checkSum(byte[] aTemp)
         {
@@ -826,7 +824,7 @@ namespace TeldaLor.BLE_PcLink.Connection
         List<byte> BeforeData = new List<byte>();
         private void Queue_data(byte[] p)
         {
-            lock (lock2)
+            lock (packetLock)
             {
                 qrcvdata.Add(p);
             }
@@ -848,7 +846,7 @@ namespace TeldaLor.BLE_PcLink.Connection
                 try
                 {
 
-                    // Count is read without lock2; it only decides whether to take the lock, and
+                    // Count is read without packetLock; it only decides whether to take the lock, and
                     // the item itself is taken under the lock.
                     if (qrcvdata.Count > 0)
                     {
@@ -862,7 +860,7 @@ namespace TeldaLor.BLE_PcLink.Connection
 
                     //== 取出資料去處理
                     byte[] aTemp = null;
-                    lock (lock2)
+                    lock (packetLock)
                     {
                         aTemp = qrcvdata[0];
                         qrcvdata.RemoveAt(0);
@@ -875,21 +873,21 @@ namespace TeldaLor.BLE_PcLink.Connection
                     }
                     // The byte after the head picks the route: 0x61, 0x60 and 0x64 go to their
                     // events, and every other packet is queued for Receive.
-                    if (aTemp[01] == 0x61)
+                    if (aTemp[1] == 0x61)
                     {
                         if (rtEvent2 != null)
                         {
                             rtEvent2(aTemp);
                         }
                     }
-                    else if (aTemp[01] == 0x60)
+                    else if (aTemp[1] == 0x60)
                     {
                         if (rtEvent_IRWave != null)
                         {
                             rtEvent_IRWave(aTemp);
                         }
                     }
-                    else if (aTemp[01] == 0x64)
+                    else if (aTemp[1] == 0x64)
                     {
                         if (rtEvent_RWave != null)
                         {
@@ -929,9 +927,9 @@ namespace TeldaLor.BLE_PcLink.Connection
                 }
                 // Notifications only queue the raw bytes; cutting them into packets happens on the
                 // Data_Check thread.
-                lock (lock1)
+                lock (rawDataLock)
                 {
-                    qrowData.Enqueue(buffer);
+                    qRawData.Enqueue(buffer);
                 }
             }
             catch { }

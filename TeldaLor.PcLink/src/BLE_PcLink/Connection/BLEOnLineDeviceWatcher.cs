@@ -13,8 +13,8 @@ namespace TeldaLor.BLE_PcLink.Connection
     public partial class BLEOnLineDeviceWatcher
     {
         int iWaitReplyMS = 3000;
-        private List<string> lonLine;
-        private DeviceWatcher onlineDevice;
+        private List<string> onlineMACs;
+        private DeviceWatcher onlineWatcher;
         
         public int Waiting_BLE_reply
         {
@@ -23,37 +23,37 @@ namespace TeldaLor.BLE_PcLink.Connection
         }
         public BLEOnLineDeviceWatcher()
         {
-            lonLine = new List<string>();
+            onlineMACs = new List<string>();
             // Watches only paired LE devices and asks for signal strength so updates keep arriving
             // while a device is in range.
-            onlineDevice = DeviceInformation.CreateWatcher(BluetoothLEDevice.GetDeviceSelectorFromPairingState(true), new String[] { "System.Devices.Aep.SignalStrength" }, DeviceInformationKind.AssociationEndpoint);
-            onlineDevice.Updated += OnlineDevice_Updated;
-            onlineDevice.Start();
+            onlineWatcher = DeviceInformation.CreateWatcher(BluetoothLEDevice.GetDeviceSelectorFromPairingState(true), new String[] { "System.Devices.Aep.SignalStrength" }, DeviceInformationKind.AssociationEndpoint);
+            onlineWatcher.Updated += OnlineWatcher_Updated;
+            onlineWatcher.Start();
         }
 
-        private void OnlineDevice_Updated(DeviceWatcher sender, DeviceInformationUpdate deviceInformationUpdate)
+        private void OnlineWatcher_Updated(DeviceWatcher sender, DeviceInformationUpdate deviceInformationUpdate)
         {
-            if (sender == onlineDevice)
+            if (sender == onlineWatcher)
             { OnLine_Add(MeterCmdUtil.find_MAC_Address_for_Unpair(deviceInformationUpdate.Id)); }
         }
 
         void OnLine_Add(string sMAC)
         {
-            bool isAdd = false;
+            bool isListed = false;
             // Keeps each address once, so repeated signal updates from one meter do not grow the
             // list. Updates arrive on a worker thread, so the list is locked.
-            lock (lonLine)
+            lock (onlineMACs)
             {
-                for (int i = 0; i < lonLine.Count; i++)
+                for (int i = 0; i < onlineMACs.Count; i++)
                 {
-                    if (lonLine[i] == sMAC)
+                    if (onlineMACs[i] == sMAC)
                     {
-                        isAdd = true;
+                        isListed = true;
                     }
                 }
-                if(isAdd==false)
+                if(isListed==false)
                 {
-                    lonLine.Add(sMAC);
+                    onlineMACs.Add(sMAC);
                 }
             }
         }
@@ -65,22 +65,22 @@ namespace TeldaLor.BLE_PcLink.Connection
 
         public void Stop()
         {
-            onlineDevice.Stop();
+            onlineWatcher.Stop();
         }
 
         public bool Check_BLE_Device_is_Open(string MAC)
         {
-            lock (lonLine)
+            lock (onlineMACs)
             {
-                lonLine.Clear();
+                onlineMACs.Clear();
             }
             // Clearing first means only devices reporting during this wait count; a meter that
             // stays silent for the whole iWaitReplyMS is reported as not open.
             Thread.Sleep(iWaitReplyMS);
-            lock (lonLine)
+            lock (onlineMACs)
             {
-                for (int i = 0; i < lonLine.Count; i++)
-                { if (lonLine[i].ToUpper() == MAC.ToUpper()) return true; }
+                for (int i = 0; i < onlineMACs.Count; i++)
+                { if (onlineMACs[i].ToUpper() == MAC.ToUpper()) return true; }
             }
             return false;
         }
