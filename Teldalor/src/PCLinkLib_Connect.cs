@@ -10,8 +10,6 @@ using TeldaLor.PcLink.Meter;
 
 using TeldaLor.BLE_PcLink;
 
-using PcLinkLibrary.BLE;
-
 using TeldaLor.PcLink.Definition;
 
 using PcLink = TeldaLor.PcLink;
