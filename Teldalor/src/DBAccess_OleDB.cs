@@ -11,20 +11,20 @@ namespace Teldalor
     public class DBAccess_OleDB
     {
 
-        private static int iInstinct = 0;
+        private static int iInstance = 0;
         private OleDbConnection conn;
         private string connStr;
         /// <summary>
         /// Shared by every instance. Once it is set, later constructors reuse this connection and
         /// ignore the database name they are given, until ClearConnect drops it.
         /// </summary>
-        private static OleDbConnection defaultinstinct;
+        private static OleDbConnection defaultInstance;
 
         public DBAccess_OleDB(string OleDbExpressDbName) 
         {           
-            if (defaultinstinct != null)
+            if (defaultInstance != null)
             {
-                conn = defaultinstinct;
+                conn = defaultInstance;
             }
             else
             {
@@ -32,8 +32,8 @@ namespace Teldalor
                 {
                     connStr = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + OleDbExpressDbName + ";Persist Security Info=False;Jet OLEDB:Database Password=DB_PASSWORD";
                     conn = new OleDbConnection(connStr);
-                    defaultinstinct = conn;
-                    iInstinct++;
+                    defaultInstance = conn;
+                    iInstance++;
                 }
                 catch (Exception x)
                 {
@@ -165,7 +165,7 @@ namespace Teldalor
         /// </summary>
         public void ClearConnect()
         {
-            defaultinstinct = null;
+            defaultInstance = null;
         }
     }
 }

@@ -108,7 +108,7 @@ namespace Teldalor
             for (int i = 0; i < MenuTypes.Length; i++)
             {
                 menuItems[i] = new MenuItem();
-                menuItems[i].MenuItem_Renamed = MenuTypes[i];
+                menuItems[i].ItemType = MenuTypes[i];
                 P_Menu.Controls.Add(menuItems[i]);
             }
             P_Content.Size = new Size(718, 584);

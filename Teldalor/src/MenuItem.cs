@@ -84,7 +84,7 @@ namespace Teldalor
 		/// </summary>
 		[DefaultValue(MenuItemType.DownLoadData)]
 		[Category("資料")]
-		public MenuItemType MenuItem_Renamed
+		public MenuItemType ItemType
 		{
 			get
 			{

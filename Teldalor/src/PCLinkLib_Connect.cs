@@ -1618,10 +1618,10 @@ namespace Teldalor
                             // digits and reversed, so index 0 is the lowest bit. For example,
                             // MPShow 5 gives "101", then "00000101", then reversed "10100000",
                             // which enables the glucose and CHOL ranges.
-                            string _sValue_ = Convert.ToString(Convert.ToInt32(PublicFunction.dt_SoftSetting.Rows[0]["MPShow"].ToString()), 2);
-                            _sValue_ = _sValue_.PadLeft(8, '0');
+                            string sMPShow = Convert.ToString(Convert.ToInt32(PublicFunction.dt_SoftSetting.Rows[0]["MPShow"].ToString()), 2);
+                            sMPShow = sMPShow.PadLeft(8, '0');
                             char[] TemString;
-                            TemString = _sValue_.ToCharArray();
+                            TemString = sMPShow.ToCharArray();
                             Array.Reverse(TemString);
 
                             if (TemString[0] == '1')
@@ -2312,18 +2312,18 @@ namespace Teldalor
 
         internal void ReadBGTarget_no_Connect()
         {
-            int _iRemember_i_1 = 0;
+            int iBit = 0;
             PublicFunction.getSoftwareSetting("MPShow");
             // This uses the same MPShow bit mask as the download. The string is consumed from its
-            // last character, and _iRemember_i_1 counts the bit position. For example, "110"
+            // last character, and iBit counts the bit position. For example, "110"
             // processes bits 1 and 2.
-            string _sValue_ = Convert.ToString(Convert.ToInt32(PublicFunction.dt_SoftSetting.Rows[0]["MPShow"].ToString()), 2);
-            for (; _sValue_.Length > 0; _sValue_ = _sValue_.Substring(0, _sValue_.Length - 1), _iRemember_i_1 = _iRemember_i_1 + 1)
+            string sMPShow = Convert.ToString(Convert.ToInt32(PublicFunction.dt_SoftSetting.Rows[0]["MPShow"].ToString()), 2);
+            for (; sMPShow.Length > 0; sMPShow = sMPShow.Substring(0, sMPShow.Length - 1), iBit = iBit + 1)
             {
-                string _sValue_2 = _sValue_.Substring(_sValue_.Length - 1, 1);
-                if (_sValue_2 == "1")
+                string sBit = sMPShow.Substring(sMPShow.Length - 1, 1);
+                if (sBit == "1")
                 {
-                    GetDBData.Meter_Measure MyResouce = PublicFunction.DB2LocalResource("MPShow", _iRemember_i_1);
+                    GetDBData.Meter_Measure MyResouce = PublicFunction.DB2LocalResource("MPShow", iBit);
 
                     if (MyResouce.Name != null && MyResouce.Name != String.Empty)
                     {

@@ -46,7 +46,7 @@ namespace Teldalor
 
         internal stTOchart setSource2MP(DataTable findData)
         {
-            var stTOchart_Renamed = new stTOchart();
+            var chart = new stTOchart();
             // A null table gives an empty list and a day count of 0.
             if (findData != null)
             {
@@ -145,17 +145,17 @@ namespace Teldalor
                         stMP.hasValue = true;
                         stMP.sShowPName = PublicFunction.getParasTypeName(PublicFunction.MeterType.MP, Convert.ToInt16(dr["PParasSubType"]));
                         stMP.sShowPUnit = strPRange;
-                        stTOchart_Renamed.retList.Add(stMP);
+                        chart.retList.Add(stMP);
                     }
                 }
-                stTOchart_Renamed.i1DayMaxCount = iDayMaxCount;
+                chart.i1DayMaxCount = iDayMaxCount;
             }
-            return stTOchart_Renamed;
+            return chart;
         }
 
         internal stTOchart setSource2IRT(DataTable findData)
         {
-            var stTOchart_Renamed = new stTOchart();
+            var chart = new stTOchart();
             if (findData != null)
             {
                 var iDayMaxCount = 0;
@@ -207,16 +207,16 @@ namespace Teldalor
                     stIR.hasValue = true;
                     stIR.sShowPName = PublicFunction.getParasTypeName(PublicFunction.MeterType.THERMO, Convert.ToInt16(dr["PParasSubType"]));
                     stIR.sShowPUnit = strPRange;
-                    stTOchart_Renamed.retList.Add(stIR);
+                    chart.retList.Add(stIR);
                 }
-                stTOchart_Renamed.i1DayMaxCount = iDayMaxCount;
+                chart.i1DayMaxCount = iDayMaxCount;
             }
-            return stTOchart_Renamed;
+            return chart;
         }
 
         internal stBPchart setSource2BP(DataTable findData)
         {
-            var stBPchart_Renamed = new stBPchart();
+            var chart = new stBPchart();
             if (findData != null)
             {
                 var iDayMaxCount = 0;
@@ -244,11 +244,11 @@ namespace Teldalor
                     // Heart rate is taken as stored, with no unit conversion or rounding.
                     stBP.HRValue = Convert.ToSingle(dr["PValue3"]);
                     stBP.hasValue = true;
-                    stBPchart_Renamed.retList.Add(stBP);
+                    chart.retList.Add(stBP);
                 }
-                stBPchart_Renamed.i1DayMaxCount = iDayMaxCount;
+                chart.i1DayMaxCount = iDayMaxCount;
             }
-            return stBPchart_Renamed;
+            return chart;
         }
     }
 }
