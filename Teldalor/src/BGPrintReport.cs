@@ -110,7 +110,7 @@ namespace Teldalor
                     sCmd += ") ";
                 }
 
-                if (!Convert.ToInt16(this.BgDataCondition1.CB_Date_Range.SelectedValue).Equals(99))
+                if (Convert.ToInt16(this.BgDataCondition1.CB_Date_Range.SelectedValue) != (int)PublicFunction.DateRange.All)
                 {
                     // Dates are compared as strings, and both bounds are inclusive. The stored
                     // MDate format must sort the same way as PublicFunction.DateTime2String_Date
@@ -118,7 +118,7 @@ namespace Teldalor
                     sCmd += " and " + "MDate >= '" + PublicFunction.DateTime2String_Date(StartDate) + "' and MDate <= '" + PublicFunction.DateTime2String_Date(EndDate) + "'";
                 }
 
-                if (!Convert.ToInt32(this.BgDataCondition1.SlotComboBox1.ComboBox1.SelectedValue).Equals(99))
+                if (Convert.ToInt32(this.BgDataCondition1.SlotComboBox1.ComboBox1.SelectedValue) != (int)PublicFunction.MeterSlotType.All)
                 {
                     sCmd += " and PMeterSlotType = " + Convert.ToInt32(this.BgDataCondition1.SlotComboBox1.ComboBox1.SelectedValue);
                 }
@@ -158,7 +158,7 @@ namespace Teldalor
                 findData = PublicFunction.findData_MResult(sCmd);
 
                 // update StartDate and EndDate if DateCondition is ALL
-                if (Convert.ToInt16(this.BgDataCondition1.CB_Date_Range.SelectedValue).Equals(99))
+                if (Convert.ToInt16(this.BgDataCondition1.CB_Date_Range.SelectedValue) == (int)PublicFunction.DateRange.All)
                 {
                     DateTime DBMinDate;
                     DateTime DBMaxDate;
@@ -201,7 +201,7 @@ namespace Teldalor
                 PublicFunction.getTarget(ref fTargetH, ref fTargetL, Convert.ToInt16(this.BgDataCondition1.cb_MP_Type.SelectedValue), this.BgDataCondition1.SlotComboBox1.ComboBox1);
                 float fLigendX = 0, fLigendY = 0;
                 Int32 iMaxSlot = 1;
-                if (iQuerySlot.Equals(99))
+                if (iQuerySlot == (int)PublicFunction.MeterSlotType.All)
                 {
                     // When all slots are shown, one entry (the "all" item) is left out of the slot
                     // combo count. Five items give four legend series. A single slot uses one
@@ -495,7 +495,7 @@ namespace Teldalor
 
             // The date range is validated only when it is not "all dates". The "all dates" choice
             // ignores the date pickers.
-            if (!Convert.ToInt16(this.BgDataCondition1.CB_Date_Range.SelectedValue).Equals(99))
+            if (Convert.ToInt16(this.BgDataCondition1.CB_Date_Range.SelectedValue) != (int)PublicFunction.DateRange.All)
             {
                 if (!PublicFunction.checkTimeRange(this.BgDataCondition1.DTP_BGFrom.Value.Date, this.BgDataCondition1.DTP_BGTo.Value.Date))
                 {

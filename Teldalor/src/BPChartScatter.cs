@@ -69,7 +69,7 @@ namespace Teldalor
 
             // A data range value of 99 means no date limit, so the span check and the date filter
             // are both skipped.
-            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != 99)
+            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != (int)PublicFunction.DateRange.All)
             { 
                 //檢查開始時間和結束時間之間的間隔
                 if (!PublicFunction.checkTimeRange(BpDataCondition1.DTP_BGFrom.Value.Date, BpDataCondition1.DTP_BGTo.Value.Date))
@@ -105,7 +105,7 @@ namespace Teldalor
             sSQL = " where UserNo = " + PublicFunction.dr_Now_UserProfile["UserNo"].ToString() + " and PParasType = " + 1;
 
             // Both bounds are inclusive, so readings on the From and To days are included.
-            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != 99)
+            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != (int)PublicFunction.DateRange.All)
             {
                 sSQL = sSQL + " and MDate >= '" + PublicFunction.DateTime2String_Date(pMDateFrom) + "' and MDate <= '" + PublicFunction.DateTime2String_Date(pMDateTo) + "'";
             }
@@ -126,7 +126,7 @@ namespace Teldalor
             DataTable dt = PublicFunction.findData_MResult(sSQL);
 
             //如果沒有輸入任何查詢條件則起始時間改為本身資料庫第一筆日期
-            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) == 99)
+            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) == (int)PublicFunction.DateRange.All)
             {
                 //先抓取挑選的人的所有量測紀錄中最早的時間
                 if (dt.Rows.Count > 0)

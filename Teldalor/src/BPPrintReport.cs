@@ -64,7 +64,7 @@ namespace Teldalor
                 // SelectedValue 99 means no date filter. Otherwise both ends are inclusive and are
                 // compared as formatted date strings, so DateTime2String_Date must produce text
                 // that sorts in date order.
-                if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != 99)//不是「全部的結果」
+                if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != (int)PublicFunction.DateRange.All)//不是「全部的結果」
                 {
                     //把日期的條件合出來
                     sqlScript += " and MDate >= '"
@@ -105,7 +105,7 @@ namespace Teldalor
                 // date axis comes from the data. With ascending order, row 0 is the earliest
                 // reading and the last row the latest. With no rows, the axis falls back to the
                 // last month up to now.
-                if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) == 99)
+                if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) == (int)PublicFunction.DateRange.All)
                 {
                     if (findData.Rows.Count > 0)
                     {
@@ -292,7 +292,7 @@ namespace Teldalor
             this.Focus();
 
             //日期範圍的確認
-            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != 99)
+            if (Convert.ToInt16(BpDataCondition1.CB_DataRange.SelectedValue) != (int)PublicFunction.DateRange.All)
             {
                 if (!PublicFunction.checkTimeRange(BpDataCondition1.DTP_BGFrom.Value.Date, BpDataCondition1.DTP_BGTo.Value.Date))
                 {

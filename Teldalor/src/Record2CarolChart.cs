@@ -58,23 +58,23 @@ namespace Teldalor
                 var sBedTime = new List<string>();
                 foreach (DataRow dr in findData.Rows)
                 {
-                    if (Convert.ToInt16(dr["PMeterSlotType"]) == 0)
+                    if (Convert.ToInt16(dr["PMeterSlotType"]) == (int)PublicFunction.MeterSlotType.Gen)
                     {
                         sGen.Add(dr["MDate"].ToString());
                     }
-                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == 1)
+                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == (int)PublicFunction.MeterSlotType.AC)
                     {
                         sAC.Add(dr["MDate"].ToString());
                     }
-                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == 2)
+                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == (int)PublicFunction.MeterSlotType.PC)
                     {
                         sPC.Add(dr["MDate"].ToString());
                     }
-                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == 4)
+                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == (int)PublicFunction.MeterSlotType.Exercise)
                     {
                         sExcer.Add(dr["MDate"].ToString());
                     }
-                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == 5)
+                    else if (Convert.ToInt16(dr["PMeterSlotType"]) == (int)PublicFunction.MeterSlotType.BedTime)
                     {
                         sBedTime.Add(dr["MDate"].ToString());
                     }
@@ -163,7 +163,7 @@ namespace Teldalor
                 // Only slot 0 rows feed the day count, but every row becomes a point below.
                 foreach (DataRow dr in findData.Rows)
                 {
-                    if (Convert.ToInt16(dr["PMeterSlotType"]) == 0)
+                    if (Convert.ToInt16(dr["PMeterSlotType"]) == (int)PublicFunction.MeterSlotType.Gen)
                     {
                         sGen.Add(dr["MDate"].ToString());
                     }
@@ -224,7 +224,7 @@ namespace Teldalor
                 // Only slot 0 rows are counted for the day maximum; every row is still charted.
                 foreach (DataRow dr in findData.Rows)
                 {
-                    if (Convert.ToInt16(dr["PMeterSlotType"]) == 0)
+                    if (Convert.ToInt16(dr["PMeterSlotType"]) == (int)PublicFunction.MeterSlotType.Gen)
                     {
                         sGen.Add(dr["MDate"].ToString());
                     }

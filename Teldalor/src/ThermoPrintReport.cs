@@ -68,7 +68,7 @@ namespace  Teldalor
                 sqltext = " where UserNo = " + PublicFunction.dr_Now_UserProfile["UserNo"] + " and PParasType = " + 2;
 
                 //依照使用者選擇的條件進行查詢(選擇在範圍內時)
-                if (Convert.ToInt16(ThermoDataCondition1.CB_DataRange.SelectedValue) != 99)
+                if (Convert.ToInt16(ThermoDataCondition1.CB_DataRange.SelectedValue) != (int)PublicFunction.DateRange.All)
                 {
                     sqltext += " and MDate >= '" + PublicFunction.DateTime2String_Date(FromDTP) + "' and MDate <= '" + PublicFunction.DateTime2String_Date(ToDTP) + "'";
                 }
@@ -92,7 +92,7 @@ namespace  Teldalor
                 findData = PublicFunction.findData_MResult(sqltext);
 
                 //選擇全部記錄時日期區間變更
-                if (Convert.ToInt16(ThermoDataCondition1.CB_DataRange.SelectedValue) == 99)
+                if (Convert.ToInt16(ThermoDataCondition1.CB_DataRange.SelectedValue) == (int)PublicFunction.DateRange.All)
                 {
                     if (findData.Rows.Count > 0)
                     {
@@ -268,7 +268,7 @@ namespace  Teldalor
 
             // The date range is checked only when a range is selected; "all records" (99) skips
             // the check.
-            if (Convert.ToInt16(ThermoDataCondition1.CB_DataRange.SelectedValue) != 99)
+            if (Convert.ToInt16(ThermoDataCondition1.CB_DataRange.SelectedValue) != (int)PublicFunction.DateRange.All)
             {
                 if (!(PublicFunction.checkTimeRange(ThermoDataCondition1.DTP_BGFrom.Value.Date, ThermoDataCondition1.DTP_BGTo.Value.Date)))
                 {
