@@ -618,11 +618,12 @@ namespace Teldalor
             // the columns ending in 1 to 4.
             PublicFunction.BPreportValue(1, findData, Sys_Target_High, Sys_Target_Low, out N1, out AVG1, out Max1, out Min1, out SD1, out N2, out AVG2, out Max2, out Min2, out SD2, out N3, out AVG3, out Max3, out Min3, out SD3, out N4, out AVG4, out Max4, out Min4, out SD4);
 
-            // tmp1 keeps the group-1 count, and every percentage in this block is taken against
-            // it. For the first percentage both arguments are that count; for the later ones tmp2
-            // is replaced by each group's count, for example N1 = 20 and N3 = 5 passes (20, 5).
-            int tmp1 = System.Convert.ToInt32(N1);
-            int tmp2 = System.Convert.ToInt32(N1);
+            // totalCount keeps the group-1 count, and every percentage in this block is taken
+            // against it. For the first percentage both arguments are that count; for the later
+            // ones groupCount is replaced by each group's count, for example N1 = 20 and N3 = 5
+            // passes (20, 5).
+            int totalCount = System.Convert.ToInt32(N1);
+            int groupCount = System.Convert.ToInt32(N1);
 
             row_BP["S_N1"] = N1;
             // The strings are parsed with the invariant culture, so BPreportValue must use '.' as
@@ -633,36 +634,36 @@ namespace Teldalor
             row_BP["S_Max1"] = Math.Round(float.Parse(Max1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_Min1"] = Math.Round(float.Parse(Min1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_SD1"] = Math.Round(float.Parse(SD1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["S_P1"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["S_P1"] = PublicFunction.PercentValue(totalCount, groupCount);
 
 
-            tmp2 = System.Convert.ToInt32(N2);
+            groupCount = System.Convert.ToInt32(N2);
 
             row_BP["S_N2"] = N2;
             row_BP["S_AVG2"] = Math.Round(float.Parse(AVG2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_Max2"] = Math.Round(float.Parse(Max2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_Min2"] = Math.Round(float.Parse(Min2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_SD2"] = Math.Round(float.Parse(SD2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["S_P2"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["S_P2"] = PublicFunction.PercentValue(totalCount, groupCount);
 
 
-            tmp2 = System.Convert.ToInt32(N3);
+            groupCount = System.Convert.ToInt32(N3);
 
             row_BP["S_N3"] = N3;
             row_BP["S_AVG3"] = Math.Round(float.Parse(AVG3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_Max3"] = Math.Round(float.Parse(Max3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_Min3"] = Math.Round(float.Parse(Min3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_SD3"] = Math.Round(float.Parse(SD3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["S_P3"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["S_P3"] = PublicFunction.PercentValue(totalCount, groupCount);
 
-            tmp2 = System.Convert.ToInt32(N4);
+            groupCount = System.Convert.ToInt32(N4);
 
             row_BP["S_N4"] = N4;
             row_BP["S_AVG4"] = Math.Round(float.Parse(AVG4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_Max4"] = Math.Round(float.Parse(Max4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_Min4"] = Math.Round(float.Parse(Min4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["S_SD4"] = Math.Round(float.Parse(SD4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["S_P4"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["S_P4"] = PublicFunction.PercentValue(totalCount, groupCount);
 
 
 
@@ -670,85 +671,85 @@ namespace Teldalor
 
             PublicFunction.BPreportValue(2, findData, Dia_Target_High, Dia_Target_Low, out N1, out AVG1, out Max1, out Min1, out SD1, out N2, out AVG2, out Max2, out Min2, out SD2, out N3, out AVG3, out Max3, out Min3, out SD3, out N4, out AVG4, out Max4, out Min4, out SD4);
 
-            tmp1 = System.Convert.ToInt32(N1);
-            tmp2 = System.Convert.ToInt32(N1);
+            totalCount = System.Convert.ToInt32(N1);
+            groupCount = System.Convert.ToInt32(N1);
 
             row_BP["D_N1"] = N1;
             row_BP["D_AVG1"] = Math.Round(float.Parse(AVG1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Max1"] = Math.Round(float.Parse(Max1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Min1"] = Math.Round(float.Parse(Min1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_SD1"] = Math.Round(float.Parse(SD1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["D_P1"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["D_P1"] = PublicFunction.PercentValue(totalCount, groupCount);
 
-            tmp2 = System.Convert.ToInt32(N2);
+            groupCount = System.Convert.ToInt32(N2);
 
             row_BP["D_N2"] = N2;
             row_BP["D_AVG2"] = Math.Round(float.Parse(AVG2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Max2"] = Math.Round(float.Parse(Max2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Min2"] = Math.Round(float.Parse(Min2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_SD2"] = Math.Round(float.Parse(SD2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["D_P2"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["D_P2"] = PublicFunction.PercentValue(totalCount, groupCount);
 
-            tmp2 = System.Convert.ToInt32(N3);
+            groupCount = System.Convert.ToInt32(N3);
 
             row_BP["D_N3"] = N3;
             row_BP["D_AVG3"] = Math.Round(float.Parse(AVG3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Max3"] = Math.Round(float.Parse(Max3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Min3"] = Math.Round(float.Parse(Min3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_SD3"] = Math.Round(float.Parse(SD3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["D_P3"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["D_P3"] = PublicFunction.PercentValue(totalCount, groupCount);
 
-            tmp2 = System.Convert.ToInt32(N4);
+            groupCount = System.Convert.ToInt32(N4);
 
             row_BP["D_N4"] = N4;
             row_BP["D_AVG4"] = Math.Round(float.Parse(AVG4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Max4"] = Math.Round(float.Parse(Max4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_Min4"] = Math.Round(float.Parse(Min4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["D_SD4"] = Math.Round(float.Parse(SD4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["D_P4"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["D_P4"] = PublicFunction.PercentValue(totalCount, groupCount);
 
 
             //周期統計7-3心博
 
             PublicFunction.BPreportValue(3, findData, HR_Target_High, HR_Target_Low, out N1, out AVG1, out Max1, out Min1, out SD1, out N2, out AVG2, out Max2, out Min2, out SD2, out N3, out AVG3, out Max3, out Min3, out SD3, out N4, out AVG4, out Max4, out Min4, out SD4);
 
-            tmp1 = System.Convert.ToInt32(N1);
-            tmp2 = System.Convert.ToInt32(N1);
+            totalCount = System.Convert.ToInt32(N1);
+            groupCount = System.Convert.ToInt32(N1);
 
             row_BP["H_N1"] = N1;
             row_BP["H_AVG1"] = Math.Round(float.Parse(AVG1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Max1"] = Math.Round(float.Parse(Max1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Min1"] = Math.Round(float.Parse(Min1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_SD1"] = Math.Round(float.Parse(SD1, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["H_P1"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["H_P1"] = PublicFunction.PercentValue(totalCount, groupCount);
 
-            tmp2 = System.Convert.ToInt32(N2);
+            groupCount = System.Convert.ToInt32(N2);
 
             row_BP["H_N2"] = N2;
             row_BP["H_AVG2"] = Math.Round(float.Parse(AVG2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Max2"] = Math.Round(float.Parse(Max2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Min2"] = Math.Round(float.Parse(Min2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_SD2"] = Math.Round(float.Parse(SD2, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["H_P2"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["H_P2"] = PublicFunction.PercentValue(totalCount, groupCount);
 
 
-            tmp2 = System.Convert.ToInt32(N3);
+            groupCount = System.Convert.ToInt32(N3);
 
             row_BP["H_N3"] = N3;
             row_BP["H_AVG3"] = Math.Round(float.Parse(AVG3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Max3"] = Math.Round(float.Parse(Max3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Min3"] = Math.Round(float.Parse(Min3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_SD3"] = Math.Round(float.Parse(SD3, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["H_P3"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["H_P3"] = PublicFunction.PercentValue(totalCount, groupCount);
 
-            tmp2 = System.Convert.ToInt32(N4);
+            groupCount = System.Convert.ToInt32(N4);
 
             row_BP["H_N4"] = N4;
             row_BP["H_AVG4"] = Math.Round(float.Parse(AVG4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Max4"] = Math.Round(float.Parse(Max4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_Min4"] = Math.Round(float.Parse(Min4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
             row_BP["H_SD4"] = Math.Round(float.Parse(SD4, System.Globalization.CultureInfo.InvariantCulture.NumberFormat), 2).ToString("f2");
-            row_BP["H_P4"] = PublicFunction.PercentValue(tmp1, tmp2);
+            row_BP["H_P4"] = PublicFunction.PercentValue(totalCount, groupCount);
 
             // The report's captions come from the resource file and are stored as data, so the
             // report layout holds no fixed text.
