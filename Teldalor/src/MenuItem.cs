@@ -114,11 +114,11 @@ namespace Teldalor
 			Font font = new Font("Arial", Cover(LabelStr), FontStyle.Regular);
 			SolidBrush brush = new SolidBrush(Color.Navy);
 			SizeF sizeF = graphics.MeasureString(LabelStr, font);
-			float num = sizeF.Height;
+			float textTop = sizeF.Height;
 			// Height / 2 is integer division before the float subtraction, so an odd height loses
 			// half a pixel: 38 high with a 14.5 text height gives 19 - 7.25 = 11.75.
-			num = Height / 2 - num / 2f;
-			graphics.DrawString(LabelStr, font, brush, 0f, num);
+			textTop = Height / 2 - textTop / 2f;
+			graphics.DrawString(LabelStr, font, brush, 0f, textTop);
 			Panel1.BackgroundImage = bitmap;
 			Panel1.Refresh();
 			Panel1.BringToFront();
@@ -134,34 +134,34 @@ namespace Teldalor
 			Graphics graphics = Graphics.FromImage(bitmap);
 			graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
 			graphics.Flush();
-			float num = 2.5f;
+			float radius = 2.5f;
 			Invalidate();
 			Rectangle rect = new Rectangle(0, 0, Width, Height);
 			GraphicsPath graphicsPath = new GraphicsPath();
 			// Four 5-pixel corner arcs joined by straight edges give the highlight its rounded
-			// outline; num is the corner radius, 2.5.
-			graphicsPath.AddArc(0f, 0f, num * 2f, num * 2f, 180f, 90f);
-			graphicsPath.AddLine(num * 2f, 0f, (float)Width - num * 2f, 0f);
-			graphicsPath.AddArc((float)Width - num * 2f, 0f, num * 2f, num * 2f, 270f, 90f);
-			graphicsPath.AddLine(Width, num * 2f, Width, (float)Height - num * 2f);
-			graphicsPath.AddArc((float)Width - num * 2f, (float)Height - num * 2f, num * 2f, num * 2f, 0f, 90f);
-			graphicsPath.AddLine((float)Width - num * 2f, Height, num * 2f, Height);
-			graphicsPath.AddArc(0f, (float)Height - num * 2f, num * 2f, num * 2f, 90f, 90f);
-			graphicsPath.AddLine(0f, (float)Height - num * 2f, 0f, num * 2f);
+			// outline; the corner radius is 2.5.
+			graphicsPath.AddArc(0f, 0f, radius * 2f, radius * 2f, 180f, 90f);
+			graphicsPath.AddLine(radius * 2f, 0f, Width - radius * 2f, 0f);
+			graphicsPath.AddArc(Width - radius * 2f, 0f, radius * 2f, radius * 2f, 270f, 90f);
+			graphicsPath.AddLine(Width, radius * 2f, Width, Height - radius * 2f);
+			graphicsPath.AddArc(Width - radius * 2f, Height - radius * 2f, radius * 2f, radius * 2f, 0f, 90f);
+			graphicsPath.AddLine(Width - radius * 2f, Height, radius * 2f, Height);
+			graphicsPath.AddArc(0f, Height - radius * 2f, radius * 2f, radius * 2f, 90f, 90f);
+			graphicsPath.AddLine(0f, Height - radius * 2f, 0f, radius * 2f);
 			// The gradient runs top to bottom from white to steel blue across the full control
 			// height.
 			LinearGradientBrush brush = new LinearGradientBrush(rect, Color.White, Color.SteelBlue, LinearGradientMode.Vertical);
 			graphics.FillPath(brush, graphicsPath);
-			SolidBrush brush2 = new SolidBrush(Color.Navy);
+			SolidBrush textBrush = new SolidBrush(Color.Navy);
 			Font font = new Font("Arial", Cover(LabelStr), FontStyle.Regular);
 			SizeF sizeF = graphics.MeasureString(LabelStr, font);
-			float num2 = sizeF.Height;
-			num2 = Height / 2 - num2 / 2f;
-			graphics.DrawString(LabelStr, font, brush2, 0f, num2);
+			float textTop = sizeF.Height;
+			textTop = Height / 2 - textTop / 2f;
+			graphics.DrawString(LabelStr, font, textBrush, 0f, textTop);
 			graphics.Dispose();
 			graphicsPath.Dispose();
 			brush.Dispose();
-			brush2.Dispose();
+			textBrush.Dispose();
 			font.Dispose();
 			Image image = Panel1.BackgroundImage;
 			Panel1.BackgroundImage = bitmap;
@@ -190,9 +190,9 @@ namespace Teldalor
 			Font font = new Font("Arial", Cover(LabelStr), FontStyle.Regular);
 			SolidBrush brush = new SolidBrush(Color.Navy);
 			SizeF sizeF = graphics.MeasureString(LabelStr, font);
-			float num = sizeF.Height;
-			num = Height / 2 - num / 2f;
-			graphics.DrawString(LabelStr, font, brush, 0f, num);
+			float textTop = sizeF.Height;
+			textTop = Height / 2 - textTop / 2f;
+			graphics.DrawString(LabelStr, font, brush, 0f, textTop);
 			graphics.Dispose();
 			brush.Dispose();
 			font.Dispose();

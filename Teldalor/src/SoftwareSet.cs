@@ -260,8 +260,8 @@ namespace Teldalor
             dataGridView1.RowHeadersVisible = false;
             dataGridView1.AllowUserToAddRows = false;
 
-            DataTable dataTable = null;
-            string text = string.Empty;
+            DataTable unitTable = null;
+            string sMaskColumn = string.Empty;
             // The three masks are collected into one list. The MP table is the base and the BP and
             // IRT rows are appended to it.
             for (int i = 0; i <= 2; i++)
@@ -269,68 +269,56 @@ namespace Teldalor
                 switch (i)
                 {
                     case 0:
-                        text = "MPShow";
+                        sMaskColumn = "MPShow";
                         break;
                     case 1:
-                        text = "BPShow";
+                        sMaskColumn = "BPShow";
                         break;
                     case 2:
-                        text = "IRTShow";
+                        sMaskColumn = "IRTShow";
                         break;
                 }
-                switch (i)
-                {
-                    case 0:
-                        text = "MPShow";
-                        break;
-                    case 1:
-                        text = "BPShow";
-                        break;
-                    case 2:
-                        text = "IRTShow";
-                        break;
-                }
-                DataTable dataTable2 = new DataTable();
+                DataTable maskTable = new DataTable();
                 int valueBitCount = 0;
                 // The setting is a bitmask stored as a number and turned into a binary string. For
                 // example, 5 becomes "101", so bits 0 and 2 are set.
-                string text2 = Convert.ToString(Convert.ToInt32(PublicFunction.dt_SoftSetting.Rows[0][text].ToString()), 2);
-                dataTable2.Columns.Add("Display", typeof(string));
-                dataTable2.Columns.Add("Value", typeof(string));
-                while (text2.Length > 0)
+                string sBits = Convert.ToString(Convert.ToInt32(PublicFunction.dt_SoftSetting.Rows[0][sMaskColumn].ToString()), 2);
+                maskTable.Columns.Add("Display", typeof(string));
+                maskTable.Columns.Add("Value", typeof(string));
+                while (sBits.Length > 0)
                 {
                     // The string is read from its right end, so the lowest bit comes first and
                     // valueBitCount equals the bit position. Each pass drops the last character.
-                    string text3 = text2.Substring(text2.Length - 1, 1);
-                    if (text3 == "1")
+                    string sBit = sBits.Substring(sBits.Length - 1, 1);
+                    if (sBit == "1")
                     {
-                        DataRow dataRow = dataTable2.NewRow();
+                        DataRow dataRow = maskTable.NewRow();
                         // The mask name and the bit position together pick the measure type, so
                         // the same bit means different types under MPShow, BPShow and IRTShow.
-                        GetDBData.Meter_Measure measure = PublicFunction.DB2LocalResource_2(text, valueBitCount);
+                        GetDBData.Meter_Measure measure = PublicFunction.DB2LocalResource_2(sMaskColumn, valueBitCount);
                         // A set bit with no resource name gets no row, so it shows no unit line.
                         if (measure.Name != null && measure.Name != string.Empty)
                         {
                             dataRow["Display"] = measure.Name;
                             dataRow["Value"] = (int)measure.measureType;
-                            dataTable2.Rows.Add(dataRow);
+                            maskTable.Rows.Add(dataRow);
                         }
                     }
-                    text2 = text2.Substring(0, text2.Length - 1);
+                    sBits = sBits.Substring(0, sBits.Length - 1);
                     valueBitCount += 1;
                 }
                 if (i == 0)
                 {
-                    dataTable = dataTable2;
+                    unitTable = maskTable;
                 }
                 else
                 {
                     // These tables have no primary key, so Merge appends the rows instead of
                     // matching them.
-                    dataTable.Merge(dataTable2);
+                    unitTable.Merge(maskTable);
                 }
             }
-            AddItems(dataTable);
+            AddItems(unitTable);
         }
 
         private void getMeterUnit(string sSeleMeterID, bool bMultiUser)
