@@ -92,12 +92,6 @@ namespace Teldalor
             return dt;
         }
 
-        //遮罩欄位 (MPShow, BPShow, IRTShow) 的第 bit 位元的量測項目
-        internal static GetDBData.Meter_Measure DB2LocalResource_2(string dbColumn, int bit)
-        {
-            return DB2LocalResource(dbColumn, bit);
-        }
-
         //軟體支援的單位 (或日期格式) 清單, 欄位 Display/Value
         public static DataTable getSoftwareSettingSupportUnit(GetDBData.MeasureType type)
         {
@@ -663,7 +657,7 @@ namespace Teldalor
             return width;
         }
 
-        public static int getComboboxDropDownWidth_1(ComboBox combo, Graphics g)
+        public static int getComboboxDropDownWidth(ComboBox combo, Graphics g)
         {
             int width = combo.Width;
             foreach (object item in combo.Items)

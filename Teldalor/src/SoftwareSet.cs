@@ -295,7 +295,7 @@ namespace Teldalor
                         DataRow dataRow = maskTable.NewRow();
                         // The mask name and the bit position together pick the measure type, so
                         // the same bit means different types under MPShow, BPShow and IRTShow.
-                        GetDBData.Meter_Measure measure = PublicFunction.DB2LocalResource_2(sMaskColumn, valueBitCount);
+                        GetDBData.Meter_Measure measure = PublicFunction.DB2LocalResource(sMaskColumn, valueBitCount);
                         // A set bit with no resource name gets no row, so it shows no unit line.
                         if (measure.Name != null && measure.Name != string.Empty)
                         {

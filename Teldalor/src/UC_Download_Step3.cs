@@ -52,7 +52,7 @@ namespace Teldalor
             DGView1.Visible = false;
             Graphics g = this.CreateGraphics();
             // Widens the drop-down so the localised "All" text fits.
-            CBox1.DropDownWidth = PublicFunction.getComboboxDropDownWidth_1(this.CBox1, g);
+            CBox1.DropDownWidth = PublicFunction.getComboboxDropDownWidth(this.CBox1, g);
             g.Dispose();
         }
         /// <summary>

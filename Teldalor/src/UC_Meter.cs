@@ -108,10 +108,10 @@ namespace Teldalor
         private void UC_Meter_Load(object sender, EventArgs e)
         {
             UI_setup(ShowPicture);
-            this.UC_Meter_Load_1();
+            this.LoadMeterChoices();
         }
 
-        internal void UC_Meter_Load_1()
+        internal void LoadMeterChoices()
         {
             this.CB_Meter.Items.Clear();
             this.Label3.Text = MainForm.Default.rm.GetString("DownLoad_Step2_Meter");
@@ -180,7 +180,7 @@ namespace Teldalor
             // 調整cb寬度
             Graphics g = this.CreateGraphics();
             cb_Conway.DropDownWidth = PublicFunction.getComboboxDropDownWidth(dt, cb_Conway, g);
-            CB_Meter.DropDownWidth = PublicFunction.getComboboxDropDownWidth_1(this.CB_Meter, g);
+            CB_Meter.DropDownWidth = PublicFunction.getComboboxDropDownWidth(this.CB_Meter, g);
             g.Dispose();
             
             PB_MeterPicture.BackgroundImageLayout = ImageLayout.Stretch;
@@ -225,7 +225,7 @@ namespace Teldalor
             List<TeldaLor.BLE_PcLink.Connection.BLEDeviceWatcher.TeldalorDevice> List_BP = new List<TeldaLor.BLE_PcLink.Connection.BLEDeviceWatcher.TeldalorDevice>();
             List<string> List_COM = new List<string>();
             bool b_ShowComGroup = false;
-            // ConWay values 1, 2 and 3 match the rows built in UC_Meter_Load_1: wired, Wireless_v3
+            // ConWay values 1, 2 and 3 match the rows built in LoadMeterChoices: wired, Wireless_v3
             // and Wireless. They are cast to DB_ConWayShow as Cable, V3 and BLE.
             switch ((PublicFunction.DB_ConWayShow)Convert.ToInt32(this.cb_Conway.SelectedValue.ToString()))
             {

@@ -235,7 +235,7 @@ namespace Teldalor
 
         internal void reload()
         {
-            uc_Meter.UC_Meter_Load_1();
+            uc_Meter.LoadMeterChoices();
         }
     }
 }
